@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class FxSplash : MonoBehaviour {
+public class FxSplash : MonoBehaviour, DigitalRuby.PyroParticles.ICollisionHandler {
 
 	private Rigidbody rb;
 	public ParticleSystem Ps_Splash;
@@ -10,6 +10,9 @@ public class FxSplash : MonoBehaviour {
 	void Start () {
 		rb = GetComponent<Rigidbody>();
 		mh = GetComponent<MeshRenderer>();
+		// Collisions forwarded from below are handled like its own.
+		foreach (DigitalRuby.PyroParticles.FireCollisionForwardScript forward in GetComponentsInChildren<DigitalRuby.PyroParticles.FireCollisionForwardScript>())
+			forward.CollisionHandler = this;
 		
 	}
 
@@ -19,6 +22,10 @@ public class FxSplash : MonoBehaviour {
 		Ps_Splash.Play();
 		// Waits two seconds so the splash can play before the object is destroyed.
 		Invoke ("DestroyFx", 2);
+	}
+
+	public void HandleCollision(GameObject obj, Collision collision){
+		OnCollisionEnter(collision);
 	}
 
 	void DestroyFx(){
