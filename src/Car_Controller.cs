@@ -645,7 +645,7 @@ public class Car_Controller : MonoBehaviour
                                 SoundManager.instance.PlaySound("ha", true);
                         }
 
-                        // damagenotice only moves forward (0 → 1 → 2 → 3), so each warning plays
+                        // damagenotice only moves forward (0 → 1 → 2 → 3 → 4), so each warning plays
                         // once per car.
                         if (DamageSlider.value > 50 && damagenotice == 0)
                         {
@@ -663,10 +663,10 @@ public class Car_Controller : MonoBehaviour
                             SoundManager.instance.PlaySound("wreckyourcar", true);
                             damagenotice = 3;
                         }
-                        if (DamageSlider.value > 180 && damagenotice == 2)
+                        if (DamageSlider.value > 180 && damagenotice == 3)
                         {
                             SoundManager.instance.PlaySound("abouttoexplode", true);
-                            damagenotice = 3;
+                            damagenotice = 4;
                             RaceUI.instance.ShowRaceInfo("Tap F key (or Y button) to repair some damage!",5);
                         }
                     }

@@ -1500,7 +1500,7 @@ public class MenuManager : MonoBehaviour {
 	}
 	public void Back()
 	{
-				var h = Random.Range (1, 4);
+				var h = Random.Range (1, 5);
 				if (h == 1) {
 						SoundManager.instance.PlaySound ("ok1");
 				} else if (h == 2) {
@@ -1558,9 +1558,8 @@ public class MenuManager : MonoBehaviour {
 		PlayerData.ClearData ();
 		PlayerPrefs.DeleteAll ();
 		// The scene reload that follows is what returns the in-memory unlocked flags to their
-		// serialized values. Without it, CheckUnlockState would write them back into the emptied
-		// PlayerPrefs.
-		CheckUnlockState ();
+		// serialized values. CheckUnlockState is not called here: it would write them back into the
+		// emptied PlayerPrefs.
 				//MenuDLC level to reset car & track selections
 				if (SteamApps.BIsDlcInstalled(new AppId_t(619950)))
 			Application.LoadLevel ("MenuDLC");
@@ -1570,7 +1569,7 @@ public class MenuManager : MonoBehaviour {
 	}
 	public void PlayButtonSFX()
 	{
-	 	var g = Random.Range (1, 4);
+	 	var g = Random.Range (1, 5);
 
 		if(SoundManager.instance) {
 			// This is checked before the caller changes menuState. A press from the main panel

@@ -78,7 +78,7 @@ public class RaceManager : MonoBehaviour {
 	public float tTimer = 2f;
 	private int gomode;
 	private Slider GetDamageSlider;
-	private const uint DlcAppId = 0u; // placeholder: Steam DLC app id
+	private const uint DlcAppId = 619950u; // Steam DLC app id
 	void Awake () {
 		instance = this;
 		// Awake runs before Start, so preferences loaded here are in place when Start spawns the
@@ -210,8 +210,8 @@ public class RaceManager : MonoBehaviour {
 
 		if (_playerSpawnPosition == PlayerSpawnPosition.Randomized) {
 			// Random.Range with ints excludes the upper bound, so with 4 racers the player starts
-			// at rank 1, 2 or 3.
-			playerStartRank = Random.Range (1, totalRacers);
+			// at rank 1, 2, 3 or 4.
+			playerStartRank = Random.Range (1, totalRacers + 1);
 		}
 		// When there are fewer opponent prefabs than opponent slots, prefabs are reused instead of
 		// removed, so the list is not emptied while slots remain.
@@ -444,9 +444,9 @@ currency.text = "£ "+ PlayerData.currency.ToString("N0");
 
 //Load the tow truck when leveling up the broken car.
 GameObject theLoader = GameObject.Find("Damage");
-	// Damage above 195 wrecks the car: time slows to a tenth, raceKO is set and a tow fee that
-	// depends on the car is charged.
-	if (theLoader != null && GetDamageSlider.value > 195) {
+	// Damage above 195 wrecks the car once: time slows to a tenth, raceKO is set and a tow fee
+	// that depends on the car is charged.
+	if (theLoader != null && GetDamageSlider.value > 195 && raceKO == false) {
 	Steamworks.SteamUserStats.SetAchievement("ACH_ALL_WRECKED");
 	Steamworks.SteamUserStats.StoreStats();
 	SoundManager.instance.PlaySound ("wrecked01", true);
@@ -488,7 +488,7 @@ Fader.Instance.FadeIn (1);
 StartCoroutine(NoMoneyPause ());
 }
 //Perky Phone powerup 
-if(Input.GetKeyDown(KeyCode.X) || Input.GetButtonDown ("Fire7") && gomode ==1 && GetDamageSlider.value > 0){
+if((Input.GetKeyDown(KeyCode.X) || Input.GetButtonDown ("Fire7")) && gomode ==1 && GetDamageSlider.value > 0){
 //Called on a chance during the race
 if(perky_phone_mast.active == true){
 StartCoroutine(CrashCall ());
@@ -503,8 +503,8 @@ StartCoroutine(NitroCall ());
 }
 }
 
-// rand is 1 to 4 and selects the repair sound below.
-int rand = Random.Range(1,5);
+// rand is 1 to 5 and selects the repair sound below.
+int rand = Random.Range(1,6);
 
 // Each press removes 2 damage points and charges a per-car fee. It works only after the start and
 // while there is damage.
@@ -1223,10 +1223,8 @@ SoundManager.instance.PlaySound ("youdumbass1", true);
 	/// <param name="LayerName">The layers name to change the object to.</param>
 	public void ChangeLayer (Transform racer, string LayerName){
 		for (int i = 0; i < racer.childCount; i++) {
-			if (racer.parent == playerCar) {
-				racer.GetChild (i).gameObject.layer = LayerMask.NameToLayer (LayerName);
-				ChangeLayer (racer.GetChild (i), LayerName);					
-			}
+			racer.GetChild (i).gameObject.layer = LayerMask.NameToLayer (LayerName);
+			ChangeLayer (racer.GetChild (i), LayerName);					
 			
 		}
 	}
