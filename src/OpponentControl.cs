@@ -17,15 +17,10 @@ public class OpponentControl : MonoBehaviour {
 	}
 
 	void Update () {
-		if (!car || !RaceManager.instance || !RaceManager.instance.pathContainer)
-			return;
 		// The nodes are taken on the first driving frame, so a car handed to the AI later
 		// (a knocked-out player) starts from where it is.
-		if (nodes.Count == 0) {
+		if (nodes.Count == 0)
 			FindNodes(RaceManager.instance.pathContainer);
-			if (nodes.Count == 0)
-				return;
-		}
 
 		if (Vector3.Distance(transform.position, nodes[currentNode].position) < nodeReachDistance)
 			currentNode = (currentNode + 1) % nodes.Count;

@@ -12,8 +12,6 @@ public class PlayerControl : MonoBehaviour {
 	}
 
 	void Update () {
-		if (!car)
-			return;
 		// Forward on the axis is throttle, back is brake (and reverse at a standstill).
 		car.motorInput = Mathf.Clamp01(Input.GetAxis("Vertical"));
 		car.brakeInput = Mathf.Clamp01(-Input.GetAxis("Vertical"));

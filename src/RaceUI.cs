@@ -34,20 +34,15 @@ public class RaceUI : MonoBehaviour {
 	// One panel at a time: results, then KO, then pause, else the race HUD.
 	public void HandlePanelActivation () {
 		RaceManager race = RaceManager.instance;
-		SetPanel(resultsPanel, race.raceCompleted);
-		SetPanel(koPanel, race.raceKO && !race.raceCompleted);
-		SetPanel(pausePanel, race.racePaused && !race.raceKO && !race.raceCompleted);
-		SetPanel(racePanel, !race.racePaused && !race.raceKO && !race.raceCompleted);
+		resultsPanel.SetActive(race.raceCompleted);
+		koPanel.SetActive(race.raceKO && !race.raceCompleted);
+		pausePanel.SetActive(race.racePaused && !race.raceKO && !race.raceCompleted);
+		racePanel.SetActive(!race.racePaused && !race.raceKO && !race.raceCompleted);
 	}
 
 	public void SetRewardText (string currency, string car, string track) {
 		rewardCurrency.text = "£ " + currency;
 		rewardCar.text = car;
 		rewardTrack.text = track;
-	}
-
-	void SetPanel (GameObject panel, bool on) {
-		if (panel)
-			panel.SetActive(on);
 	}
 }

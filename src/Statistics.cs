@@ -14,14 +14,10 @@ public class Statistics : MonoBehaviour {
 	}
 
 	void Update () {
-		goingWrongway = false;
-		if (!rigid || !RaceManager.instance || !RaceManager.instance.pathContainer)
-			return;
 		// Wrong way: moving faster than 1 m/s against the nearest node's direction (each node
 		// faces the next one, see RaceManager.ConfigureNodes).
 		Transform node = NearestNode(RaceManager.instance.pathContainer);
-		if (node && rigid.velocity.magnitude > 1f && Vector3.Dot(rigid.velocity, node.forward) < 0f)
-			goingWrongway = true;
+		goingWrongway = rigid.velocity.magnitude > 1f && Vector3.Dot(rigid.velocity, node.forward) < 0f;
 	}
 
 	Transform NearestNode (Transform container) {

@@ -6,8 +6,7 @@ using UnityEngine;
 public class TimeTrialConfig : MonoBehaviour {
 
 	void Start () {
-		// A car that already has a GhostVehicle (a ghost copy) gets no second one.
-		if (RaceManager.instance && RaceManager.instance.enableGhostVehicle && !GetComponent<GhostVehicle>())
+		if (RaceManager.instance.enableGhostVehicle)
 			gameObject.AddComponent<GhostVehicle>().record = true;
 	}
 }
