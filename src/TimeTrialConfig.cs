@@ -6,7 +6,8 @@ using UnityEngine;
 public class TimeTrialConfig : MonoBehaviour {
 
 	void Start () {
-		if (RaceManager.instance.enableGhostVehicle)
+		// A ghost copy of the car (CreateGhostVehicle) already has its GhostVehicle.
+		if (RaceManager.instance.enableGhostVehicle && !GetComponent<GhostVehicle>())
 			gameObject.AddComponent<GhostVehicle>().record = true;
 	}
 }
