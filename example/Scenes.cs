@@ -156,6 +156,8 @@ public static class Scenes
         ui.resultsPanel = Make("ResultsPanel", canvas, false);
         ui.countdown = Label("Countdown", ui.racePanel.transform);
         ui.raceInfo = Label("RaceInfo", ui.racePanel.transform);
+        Label("Paused", ui.pausePanel.transform, "Paused: Fire6 resume, Fire7 restart, Fire5 menu");
+        Label("Wrecked", ui.koPanel.transform, "Knocked out: Fire7 restart, Fire5 menu");
         Transform results = ui.resultsPanel.transform;
         ui.rewardCurrency = Label("RewardCurrency", results);
         ui.rewardCar = Label("RewardCar", results);
