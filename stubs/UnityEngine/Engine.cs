@@ -79,7 +79,6 @@ namespace UnityEngine
         {
             Input.BeginFrame();
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameTime;
             Time.frameDeltaTime = FrameTime * Time.timeScale;
             Time.time += Time.frameDeltaTime;
             Time.fixedAccumulator += Time.frameDeltaTime;
@@ -249,7 +248,6 @@ namespace UnityEngine
                 c.startFrame = Time.frameCount;
                 return;
             }
-            c.done = true;
             coroutines.Remove(c);
         }
 
@@ -265,11 +263,10 @@ namespace UnityEngine
         public static float time;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = Engine.FrameTime;
-        public static float unscaledDeltaTime;
         public static int frameCount;
         internal static float frameDeltaTime, fixedAccumulator;
         /// <summary>In FixedUpdate this is the fixed step, as in Unity.</summary>
         public static float deltaTime { get { return Engine.InFixedStep ? fixedDeltaTime : frameDeltaTime; } }
-        internal static void Reset() { time = 0f; timeScale = 1f; frameCount = 0; frameDeltaTime = 0f; fixedAccumulator = 0f; unscaledDeltaTime = 0f; }
+        internal static void Reset() { time = 0f; timeScale = 1f; frameCount = 0; frameDeltaTime = 0f; fixedAccumulator = 0f; }
     }
 }

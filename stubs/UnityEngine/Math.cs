@@ -10,7 +10,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
@@ -40,7 +39,6 @@ namespace UnityEngine
             float d = from.magnitude * to.magnitude;
             return d < 1e-10f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
         }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
     }
 
     public struct Quaternion
@@ -152,9 +150,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
@@ -173,6 +168,5 @@ namespace UnityEngine
         public static int Range(int min, int max) { return min >= max ? min : generator.Next(min, max); }
         /// <summary>The float form includes max.</summary>
         public static float Range(float min, float max) { return min + (float)(generator.Next(0, (1 << 24) + 1) / (double)(1 << 24)) * (max - min); }
-        public static float value { get { return Range(0f, 1f); } }
     }
 }

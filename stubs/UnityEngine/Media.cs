@@ -27,7 +27,6 @@ namespace UnityEngine
             isPlaying = true;
             if (clip != null) played.Add(clip.name);
         }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip oneShot) { if (oneShot != null) played.Add(oneShot.name); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { PlayOneShot(oneShot); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { if (clip != null) played.Add(clip.name); }

@@ -42,7 +42,6 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             return Cloner.Clone(source, position, rotation);
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -98,8 +97,6 @@ namespace UnityEngine
             else Engine.StopCoroutinesUnder(this);
         }
 
-        public bool CompareTag(string other) { return tag == other; }
-
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
@@ -145,7 +142,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) { return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject FindWithTag(string tag) { return Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 
     public class Component : Object
@@ -154,8 +150,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string other) { return gameObject.tag == other; }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
@@ -191,7 +185,6 @@ namespace UnityEngine
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float resumeAt;
         internal int startFrame;
-        internal bool done;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -230,7 +223,6 @@ namespace UnityEngine
             if (parent != null) copy.transform.SetParent(parent, false);
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;
-            copy.transform.localScale = source.transform.localScale;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components)

@@ -9,8 +9,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         public float mass = 1f;
@@ -24,13 +22,6 @@ namespace UnityEngine
         internal Vector3 force, torque;
 
         public void AddForce(Vector3 f) { force += f; }
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            if (mode == ForceMode.Force) force += f;
-            else if (mode == ForceMode.Acceleration) force += f * mass;
-            else if (mode == ForceMode.Impulse) velocity += f / mass;
-            else velocity += f;
-        }
         public void AddForceAtPosition(Vector3 f, Vector3 position)
         {
             force += f;
@@ -109,7 +100,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
@@ -117,7 +107,6 @@ namespace UnityEngine
         public ContactPoint[] contacts;
         public Vector3 relativeVelocity;
         public Collider collider;
-        public Rigidbody rigidbody;
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }
@@ -125,11 +114,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public Vector3 normal;
-        public float distance;
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -161,9 +145,6 @@ namespace UnityEngine
                 if (distance > maxDistance || distance >= best) continue;
                 best = distance;
                 hitInfo.collider = s;
-                hitInfo.distance = distance;
-                hitInfo.point = ray.origin + ray.direction * distance;
-                hitInfo.normal = (hitInfo.point - s.worldCenter).normalized;
             }
             return hitInfo.collider != null;
         }
@@ -266,21 +247,20 @@ namespace UnityEngine
                     }
                     if (touching.Contains((a, b))) continue;
                     Vector3 point = a.worldCenter + normal * a.radius;
-                    Notify(a, b, ra, rb, va - vb, point, -normal);
-                    Notify(b, a, rb, ra, vb - va, point, normal);
+                    Notify(a, b, ra, va - vb, point, -normal);
+                    Notify(b, a, rb, vb - va, point, normal);
                 }
             touching.Clear();
             touching.UnionWith(now);
         }
 
-        static void Notify(SphereCollider self, SphereCollider other, Rigidbody selfBody, Rigidbody otherBody, Vector3 relative, Vector3 point, Vector3 normal)
+        static void Notify(SphereCollider self, SphereCollider other, Rigidbody selfBody, Vector3 relative, Vector3 point, Vector3 normal)
         {
             Collision collision = new Collision
             {
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } },
+                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self } },
                 relativeVelocity = relative,
-                collider = other,
-                rigidbody = otherBody
+                collider = other
             };
             Engine.SendCollision(self.gameObject, collision);
             if (selfBody && selfBody.gameObject != self.gameObject) Engine.SendCollision(selfBody.gameObject, collision);

@@ -34,7 +34,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return GetKey(key.ToString()); }
         public static bool GetKey(string name) { return held.Contains(Key(name)) || down.Contains(Key(name)); }
         public static bool GetButtonDown(string name) { return down.Contains(Key(name)); }
-        public static bool GetButton(string name) { return GetKey(name); }
         public static bool GetMouseButton(int button) { return GetKey("mouse" + button); }
         public static float GetAxis(string name) { return axes.TryGetValue(Key(name), out float v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }

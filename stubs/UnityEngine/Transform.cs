@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the Transform hierarchy (scale is kept but not applied).
+// Stand-in for the Unity engine: the Transform hierarchy (no scale).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,7 +10,6 @@ namespace UnityEngine
         Transform parentField;
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentField; } set { SetParent(value, true); } }
         public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -45,7 +44,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
         public void LookAt(Transform target) { LookAt(target.position); }
