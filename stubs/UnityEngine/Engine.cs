@@ -158,7 +158,7 @@ namespace UnityEngine
             coroutines.RemoveAll(k => k.owner.gameObject == go);
         }
 
-        internal static void StopCoroutinesUnder(GameObject go)
+        internal static void StopInactiveCoroutines()
         {
             coroutines.RemoveAll(k => !k.owner.gameObject.activeInHierarchy);
         }

@@ -94,7 +94,7 @@ namespace UnityEngine
             if (activeSelfField == value) return;
             activeSelfField = value;
             if (value) Engine.Awaken(this);
-            else Engine.StopCoroutinesUnder(this);
+            else Engine.StopInactiveCoroutines();
         }
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
