@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static AsyncOperation pendingAsync;
         static int deferAwake;
-        static bool inFixedStep;
+        internal static bool InFixedStep;
 
         internal class Pending { public MonoBehaviour owner; public Object target; public string method; public float due; }
 
@@ -86,10 +86,10 @@ namespace UnityEngine
             while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
             {
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
-                inFixedStep = true;
+                InFixedStep = true;
                 Send("FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
-                inFixedStep = false;
+                InFixedStep = false;
                 RunStarts();
             }
             Send("Update");
@@ -105,8 +105,6 @@ namespace UnityEngine
             }
             EndOfFrame();
         }
-
-        internal static bool InFixedStep { get { return inFixedStep; } }
 
         static void EndOfFrame()
         {
