@@ -96,7 +96,8 @@ public static class Program
         {
             Slider damage = car.tag == "Player" ? GameObject.Find("Damage")?.GetComponent<Slider>() : null;
             Console.WriteLine("car " + car.name + " at " + car.transform.position + ", " + car.currentSpeed + " mph, gear " + car.currentGear +
-                ", nitro " + car.nitroCapacity.ToString("F2") + (damage ? ", damage " + damage.value : ""));
+                ", nitro " + car.nitroCapacity.ToString("F2") + (damage ? ", damage " + damage.value : "") +
+                ", lap " + car.GetComponent<Statistics>().lap + ", rank " + car.GetComponent<Statistics>().rank);
         }
         Console.WriteLine("currency: £ " + PlayerData.currency.ToString("N0"));
     }

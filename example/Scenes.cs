@@ -155,7 +155,7 @@ public static class Scenes
         ui.koPanel = Make("KOPanel", canvas, false);
         ui.resultsPanel = Make("ResultsPanel", canvas, false);
         ui.countdown = Label("Countdown", ui.racePanel.transform);
-        ui.raceInfo = Label("RaceInfo", ui.racePanel.transform);
+        ui.raceInfo = Label("RaceInfo", canvas);
         Label("Paused", ui.pausePanel.transform, "Paused: Fire6 resume, Fire7 restart, Fire5 menu");
         Label("Wrecked", ui.koPanel.transform, "Knocked out: Fire7 restart, Fire5 menu");
         Transform results = ui.resultsPanel.transform;
@@ -201,6 +201,7 @@ public static class Scenes
         RaceManager race = loader.AddComponent<RaceManager>();
         race.loadRacePreferences = true;
         race.enableReplay = true;
+        race.forceWrongwayRespawn = true;
         race.pathContainer = path;
         race.spawnpointContainer = grid;
         race.checkpointContainer = Make("Checkpoints").transform;

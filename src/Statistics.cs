@@ -1,23 +1,118 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// On every racer: knock-out state and whether it drives against the path.
+/// On every racer: knock-out state, whether it drives against the path, and its lap logic. It
+/// follows the racer along the path nodes in order (node 0 is the start/finish line), counts the
+/// nodes passed and the laps completed, and times each lap.
 /// </summary>
 public class Statistics : MonoBehaviour {
 
 	public bool knockedOut;
 	public bool goingWrongway;
+	public int lap; // laps completed
+	public int nodesPassed;
+	public int rank; // set by RankManager
+	public float lapTime;
+	private List<Transform> nodes = new List<Transform>();
+	private int nextNode;
+	private int lapNodes; // nodes passed since the last lap, or the start
+	private float wrongwayTime;
+	private const float WrongwayRespawnDelay = 3f; // seconds the wrong way before a respawn
 	private Rigidbody rigid;
 
 	void Start () {
 		rigid = GetComponent<Rigidbody>();
+		Transform container = RaceManager.instance.pathContainer;
+		foreach (Transform node in container.GetComponentsInChildren<Transform>()) {
+			if (node != container)
+				nodes.Add(node);
+		}
+		// The first node to pass is the nearest one, or the one after it when the racer starts past it.
+		nextNode = nodes.IndexOf(NearestNode(container));
+		if (Passed(nodes[nextNode]))
+			nextNode = (nextNode + 1) % nodes.Count;
 	}
 
 	void Update () {
+		RaceManager race = RaceManager.instance;
 		// Wrong way: moving faster than 1 m/s against the nearest node's direction (each node
 		// faces the next one, see RaceManager.ConfigureNodes).
-		Transform node = NearestNode(RaceManager.instance.pathContainer);
+		Transform node = NearestNode(race.pathContainer);
 		goingWrongway = rigid.velocity.magnitude > 1f && Vector3.Dot(rigid.velocity, node.forward) < 0f;
+		if (!race.raceStarted)
+			return;
+
+		lapTime += Time.deltaTime;
+		if (Passed(nodes[nextNode]))
+			PassNode();
+
+		// Going the wrong way for a few seconds puts the racer back on the last node it passed.
+		wrongwayTime = goingWrongway ? wrongwayTime + Time.deltaTime : 0f;
+		if (race.forceWrongwayRespawn && wrongwayTime > WrongwayRespawnDelay) {
+			wrongwayTime = 0f;
+			race.RespawnRacer(transform, nodes[(nextNode + nodes.Count - 1) % nodes.Count], 2f);
+		}
+	}
+
+	// A node is passed once the racer is past the line through it, across the way it faces.
+	bool Passed (Transform node) {
+		return Vector3.Dot(transform.position - node.position, node.forward) > 0f;
+	}
+
+	void PassNode () {
+		nodesPassed++;
+		// Node 0 completes a lap when every other node was passed since the last lap or the start.
+		if (nextNode == 0) {
+			if (lapNodes == nodes.Count - 1)
+				CompleteLap();
+			lapNodes = 0;
+		} else {
+			lapNodes++;
+		}
+		nextNode = (nextNode + 1) % nodes.Count;
+	}
+
+	void CompleteLap () {
+		RaceManager race = RaceManager.instance;
+		bool player = gameObject.tag == "Player";
+		lap++;
+		if (player) {
+			// FormatTime's fixed-width "mm:ss:ff" sorts as the times do.
+			string key = "BestTime" + Application.loadedLevelName;
+			string time = race.FormatTime(lapTime);
+			if (!PlayerPrefs.HasKey(key) || string.CompareOrdinal(time, PlayerPrefs.GetString(key)) < 0) {
+				PlayerPrefs.SetString(key, time);
+				PlayerPrefs.Save();
+			}
+		}
+		lapTime = 0f;
+
+		// LapKnockout: once every racer still in has completed this lap, the last of them is out.
+		if (race._raceType == RaceManager.RaceType.LapKnockout && !knockedOut && RankManager.instance.racerCount > 1) {
+			bool last = true;
+			foreach (Statistics racer in FindObjectsOfType(typeof(Statistics)) as Statistics[]) {
+				if (!racer.knockedOut && racer.lap < lap)
+					last = false;
+			}
+			if (last)
+				race.KnockoutRacer(gameObject);
+		}
+		if (player && lap >= race.totalLaps && !knockedOut && !race.raceCompleted) {
+			RankManager.instance.RefreshRanks();
+			race.EndRace(rank);
+		}
+		// A time trial's ghost replays the lap just driven while the car records the next one.
+		if (player && race._raceType == RaceManager.RaceType.TimeTrial && race.enableGhostVehicle) {
+			race.CreateGhostVehicle(gameObject);
+			GetComponent<GhostVehicle>().positions.Clear();
+			GetComponent<GhostVehicle>().rotations.Clear();
+		}
+	}
+
+	// Distance to the next node to pass, which ranks racers on the same node.
+	public float NextNodeDistance () {
+		return Vector3.Distance(transform.position, nodes[nextNode].position);
 	}
 
 	Transform NearestNode (Transform container) {

@@ -1,13 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Added to the time-trial car: records its path for the ghost (RaceManager.CreateGhostVehicle).
+/// Added to the time-trial car: records its path for the ghost (RaceManager.CreateGhostVehicle),
+/// and starts the race, which has no countdown.
 /// </summary>
 public class TimeTrialConfig : MonoBehaviour {
 
 	void Start () {
-		// A ghost copy of the car (CreateGhostVehicle) already has its GhostVehicle.
-		if (RaceManager.instance.enableGhostVehicle && !GetComponent<GhostVehicle>())
+		if (RaceManager.instance.enableGhostVehicle)
 			gameObject.AddComponent<GhostVehicle>().record = true;
+		RaceManager.instance.StartRace();
 	}
 }

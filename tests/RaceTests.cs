@@ -22,6 +22,26 @@ public class RaceTests : Game
         return RaceManager.instance;
     }
 
+    // The player's car driven round by its own AI driver.
+    static Statistics Autopilot()
+    {
+        Statistics player = Player.GetComponent<Statistics>();
+        player.AIMode();
+        return player;
+    }
+
+    static float Seconds(string time)
+    {
+        string[] parts = time.Split(':');
+        return int.Parse(parts[0]) * 60 + int.Parse(parts[1]) + int.Parse(parts[2]) / 100f;
+    }
+
+    static void RunUntil(System.Func<bool> done)
+    {
+        for (int i = 0; i < 10000 && !done(); i++) Frame();
+        Assert.True(done());
+    }
+
     static RaceManager FromMenu(string type, int opponents, int laps)
     {
         PlayerPrefs.SetString("RaceType", type);
@@ -165,7 +185,7 @@ public class RaceTests : Game
         Assert.Equal("£ 1,002", TextOf("Currency"));
         Run(1);
         Assert.True(Player.GetComponent<Statistics>().goingWrongway);
-        Run(4);
+        Run(1.5f);
         Assert.True(car.currentSpeed > 30);
         Assert.Equal(1002, PlayerData.currency);
     }
@@ -424,24 +444,21 @@ public class RaceTests : Game
     [Fact]
     public void R13_GhostReplaysTheRecordedPath()
     {
-        RaceManager race = Race();
-        GameObject player = Player;
-        GhostVehicle recorder = player.AddComponent<GhostVehicle>();
-        recorder.record = true;
-        Input.SetAxis("Vertical", 1);
-        Run(2);
-        race.CreateGhostVehicle(player);
+        RaceManager race = FromMenu("TimeTrial", 0, 9);
+        Statistics player = Autopilot();
+        RunUntil(() => player.lap == 1);
         GameObject ghost = race.activeGhostCar;
         Frame();
         Assert.Equal("Ghost", ghost.name);
         Assert.Equal("Untagged", ghost.tag);
-        Assert.Equal(new MonoBehaviour[] { ghost.GetComponent<GhostVehicle>() }, ghost.GetComponentsInChildren<MonoBehaviour>(true));
+        GhostVehicle replay = ghost.GetComponent<GhostVehicle>();
+        Assert.Equal(new MonoBehaviour[] { replay }, ghost.GetComponentsInChildren<MonoBehaviour>(true));
         Assert.True(ghost.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(Ignore, Layer(ghost));
         Assert.Equal("GhostMaterial", ghost.GetComponentInChildren<MeshRenderer>().material.name);
-        Assert.Equal(recorder.positions[0], ghost.transform.position);
+        Assert.Equal(replay.positions[0], ghost.transform.position);
         Run(1);
-        Assert.Equal(recorder.positions[50], ghost.transform.position);
+        Assert.Equal(replay.positions[50], ghost.transform.position);
     }
 
     [Fact]
@@ -482,5 +499,107 @@ public class RaceTests : Game
         Input.SetAxis("Vertical", 1);
         Run(1.5f);
         Assert.Equal(wrong, Player.GetComponent<Statistics>().goingWrongway);
+    }
+
+    [Fact]
+    public void R17_TheLastLapEndsTheRaceWithThePlayersRank()
+    {
+        RaceManager race = FromMenu("Circuit", 3, 1);
+        Statistics player = Autopilot();
+        RunUntil(() => player.lap == 1);
+        Assert.True(race.raceCompleted);
+        Assert.Equal(player.rank - 1, Racers().Count(r => r != player && r.lap == 1));
+        Assert.NotNull(Find("ResultsPanel"));
+        string reward = player.rank <= race.raceRewards.Count ? "£ " + race.raceRewards[player.rank - 1].currency.ToString("N0") : "";
+        Assert.Equal(reward, TextOf("RewardCurrency"));
+        Assert.Single(Debug.logged, l => l.StartsWith("You finished " + player.rank));
+    }
+
+    [Fact]
+    public void R17_RanksByLapsNodesThenDistance()
+    {
+        FromMenu("Circuit", 2, 9);
+        Run(20);
+        Statistics[] racers = Racers();
+        racers[0].lap = 1;
+        racers[0].nodesPassed = 0;
+        for (int i = 1; i < 3; i++)
+        {
+            racers[i].lap = 0;
+            racers[i].nodesPassed = 50;
+        }
+        Frame();
+        Assert.Equal(1, racers[0].rank);
+        Statistics nearer = racers[1].NextNodeDistance() < racers[2].NextNodeDistance() ? racers[1] : racers[2];
+        Assert.Equal(2, nearer.rank);
+    }
+
+    [Fact]
+    public void R18_LapKnockoutPutsTheLastOfTheLapOut()
+    {
+        RaceManager race = FromMenu("LapKnockout", 1, 9);
+        Statistics player = Autopilot();
+        player.GetComponent<Car_Controller>().topSpeed = 30;
+        Statistics opponent = Racers().Single(r => r != player);
+        RunUntil(() => opponent.lap == 1);
+        Assert.False(opponent.knockedOut || player.knockedOut);
+        RunUntil(() => player.lap == 1);
+        Assert.True(player.knockedOut);
+        Assert.False(opponent.knockedOut);
+        Assert.True(race.raceKO);
+        Assert.False(race.raceCompleted);
+        Assert.NotNull(Find("KOPanel"));
+        Assert.Equal("You has been knocked out", TextOf("RaceInfo"));
+    }
+
+    [Fact]
+    public void R19_TimeTrialStartsAtOnceAndEachLapLeavesAGhost()
+    {
+        PlayerPrefs.SetString("BestTimeRace", "59:00:00");
+        RaceManager race = FromMenu("TimeTrial", 0, 2);
+        Assert.True(race.raceStarted);
+        Assert.True(Player.GetComponent<Car_Controller>().controllable);
+        Statistics player = Autopilot();
+        float start = Time.time;
+        RunUntil(() => player.lap == 1);
+        float first = Time.time - start;
+        Assert.Equal(first, Seconds(PlayerPrefs.GetString("BestTimeRace")), 0.1);
+        GameObject ghost = race.activeGhostCar;
+        Frame();
+        Assert.True(Vector3.Distance(race.startPoint.position, ghost.transform.position) < 1);
+        Vector3 lapStart = Player.transform.position;
+        Assert.True(Player.GetComponent<GhostVehicle>().positions.Count < 5);
+        RunUntil(() => player.lap == 2);
+        float second = Time.time - start - first;
+        Assert.True(ghost == null);
+        Frame();
+        Assert.True(Vector3.Distance(lapStart, race.activeGhostCar.transform.position) < 2);
+        Assert.True(race.raceCompleted);
+        Assert.Equal(System.Math.Min(first, second), Seconds(PlayerPrefs.GetString("BestTimeRace")), 0.1);
+
+        Load("Menu");
+        Frame("A");
+        Frame();
+        Assert.Equal(PlayerPrefs.GetString("BestTimeRace"), TextOf("TrackBestTime"));
+    }
+
+    [Fact]
+    public void R20_AWrongWayRacerIsPutBackOnItsLastNode()
+    {
+        RaceManager race = Race();
+        Statistics player = Autopilot();
+        RunUntil(() => player.nodesPassed == 3);
+        Transform node = race.pathContainer.Cast<Transform>().OrderBy(n => Vector3.Distance(n.position, Player.transform.position)).First();
+        Player.GetComponent<OpponentControl>().enabled = false;
+        Player.GetComponent<PlayerControl>().enabled = true;
+        Player.transform.rotation = Quaternion.LookRotation(-node.forward);
+        Player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Input.SetAxis("Vertical", 1);
+        Run(3);
+        Assert.True(player.goingWrongway);
+        RunUntil(() => Player.GetComponent<Rigidbody>().velocity == Vector3.zero);
+        Assert.Equal(node.position + Vector3.up * 2, Player.transform.position);
+        Assert.Equal(node.rotation, Player.transform.rotation);
+        Assert.Equal(Ignore, Layer(Player));
     }
 }
