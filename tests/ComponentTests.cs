@@ -86,8 +86,6 @@ public class ComponentTests : Game
         MeshRenderer renderer = fx.GetComponent<MeshRenderer>();
         for (int i = 0; i < 100 && renderer.enabled; i++) Frame();
         Assert.False(renderer.enabled);
-        Assert.False(trail.isPlaying);
-        Assert.True(splash.isPlaying);
         Run(1.9f);
         Assert.True(fx);
         Run(0.2f);

@@ -11,7 +11,7 @@ public class MenuTests : Game
     {
         Load("Menu");
         Frame();
-        return Object.FindObjectOfType<MenuManager>();
+        return (MenuManager)Object.FindObjectOfType(typeof(MenuManager));
     }
 
     static GameObject[] Panels(MenuManager m) { return new[] { m.mainPanel, m.vehicleSelection, m.trackSelection, m.settingsPanel }; }
@@ -294,7 +294,7 @@ public class MenuTests : Game
         Assert.False(PlayerPrefs.HasKey(m.raceTracks[1].trackName));
         Frame();
         Frame();
-        MenuManager fresh = Object.FindObjectOfType<MenuManager>();
+        MenuManager fresh = (MenuManager)Object.FindObjectOfType(typeof(MenuManager));
         Assert.False(m);
         Assert.Equal("Menu", Application.loadedLevelName);
         Assert.False(fresh.menuVehicles[1].unlocked);

@@ -10,7 +10,7 @@ public class RaceTests : Game
     static readonly int Ignore = LayerMask.NameToLayer("IgnoreCollision");
     static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
     static Slider Damage { get { return SliderOf("Damage"); } }
-    static int Layer(GameObject car) { return car.GetComponentInChildren<SphereCollider>().gameObject.layer; }
+    static int Layer(GameObject car) { return car.GetComponentsInChildren<SphereCollider>()[0].gameObject.layer; }
     static Statistics[] Racers() { return Object.FindObjectsOfType<Statistics>(); }
 
     static RaceManager Race(string car = "DinkyDeux", int opponents = 0, float seconds = 8)
@@ -55,7 +55,7 @@ public class RaceTests : Game
         Statistics[] racers = Racers();
         Assert.Equal(4, racers.Length);
         Assert.Equal("You", Player.name);
-        string[] names = Resources.Load<TextAsset>("RacerNames").text.Split('\n').Select(n => n.Trim()).ToArray();
+        string[] names = ((TextAsset)Resources.Load("RacerNames")).text.Split('\n').Select(n => n.Trim()).ToArray();
         string[] opponents = racers.Where(r => r.tag != "Player").Select(r => r.name).ToArray();
         Assert.Equal(3, opponents.Distinct().Count());
         Assert.All(opponents, n => Assert.Contains(n, names));
@@ -112,7 +112,7 @@ public class RaceTests : Game
         Assert.Equal(new[] { "", "3", "2", "1", "G0!" }, shown);
         Assert.Equal(new[] { "countdown2", "countdown", "countdown1", "start" }, AudioSource.played.Where(c => c.StartsWith("countdown") || c == "start"));
         Assert.All(cars, c => Assert.True(c.controllable));
-        ReplayManager replay = Object.FindObjectOfType<ReplayManager>();
+        ReplayManager replay = Object.FindObjectsOfType<ReplayManager>()[0];
         Assert.True(replay.record);
         Assert.Equal(4, replay.replays.Count);
         Run(1.1f);
@@ -304,7 +304,7 @@ public class RaceTests : Game
         Assert.True(race.racePaused);
         Frame(button);
         Assert.Equal(scene, Application.loadedLevelName);
-        Assert.NotSame(race, Object.FindObjectOfType<RaceManager>());
+        Assert.NotSame(race, Object.FindObjectOfType(typeof(RaceManager)));
     }
 
     [Fact]
@@ -330,7 +330,7 @@ public class RaceTests : Game
         Frame();
         Frame(button);
         Assert.Equal(scene, Application.loadedLevelName);
-        Assert.NotSame(race, Object.FindObjectOfType<RaceManager>());
+        Assert.NotSame(race, Object.FindObjectOfType(typeof(RaceManager)));
     }
 
     [Fact]
@@ -435,10 +435,10 @@ public class RaceTests : Game
         Frame();
         Assert.Equal("Ghost", ghost.name);
         Assert.Equal("Untagged", ghost.tag);
-        Assert.Equal(new MonoBehaviour[] { ghost.GetComponent<GhostVehicle>() }, ghost.GetComponentsInChildren<MonoBehaviour>(true));
+        Assert.Equal(new MonoBehaviour[] { ghost.GetComponent<GhostVehicle>() }, ghost.GetComponentsInChildren<MonoBehaviour>());
         Assert.True(ghost.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(Ignore, Layer(ghost));
-        Assert.Equal("GhostMaterial", ghost.GetComponentInChildren<MeshRenderer>().material.name);
+        Assert.Equal("GhostMaterial", ghost.GetComponentsInChildren<MeshRenderer>()[0].material.name);
         Assert.Equal(recorder.positions[0], ghost.transform.position);
         Run(1);
         Assert.Equal(recorder.positions[50], ghost.transform.position);

@@ -2,10 +2,10 @@
 namespace Steamworks {
 
 	public struct AppId_t {
-		public uint m_AppId;
+		internal uint id;
 
 		public AppId_t (uint value) {
-			m_AppId = value;
+			id = value;
 		}
 	}
 }

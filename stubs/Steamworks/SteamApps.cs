@@ -7,12 +7,12 @@ namespace Steamworks {
 		static HashSet<uint> installedDlc = new HashSet<uint>();
 
 		public static bool BIsDlcInstalled (AppId_t appId) {
-			return installedDlc.Contains(appId.m_AppId);
+			return installedDlc.Contains(appId.id);
 		}
 
 		// For tests only (internal, seen through InternalsVisibleTo).
 		internal static void MarkDlcInstalled (AppId_t appId) {
-			installedDlc.Add(appId.m_AppId);
+			installedDlc.Add(appId.id);
 		}
 
 		// For tests: no DLC installed again.

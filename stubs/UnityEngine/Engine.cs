@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Pending> invokes = new List<Pending>();
-        static readonly List<Pending> destroys = new List<Pending>();
+        static readonly List<Object> destroys = new List<Object>();
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         internal static readonly List<string> sceneNames = new List<string>();
         internal static string sceneName = "";
@@ -27,7 +27,7 @@ namespace UnityEngine
         static int deferAwake;
         internal static bool InFixedStep;
 
-        internal class Pending { public MonoBehaviour owner; public Object target; public string method; public float due; }
+        internal class Pending { public MonoBehaviour owner; public string method; public float due; }
 
         /// <summary>Empties the engine: no objects, time 0, no input, the save in the given file.</summary>
         public static void Reset(string prefsFile)
@@ -108,11 +108,11 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            foreach (Pending d in destroys.Where(p => p.due <= Time.time).ToArray())
+            foreach (Object target in destroys.ToArray())
             {
-                destroys.Remove(d);
-                if (d.target is GameObject) Remove((GameObject)d.target);
-                else if (d.target is Component c && !c.destroyed)
+                destroys.Remove(target);
+                if (target is GameObject) Remove((GameObject)target);
+                else if (target is Component c && !c.destroyed)
                 {
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
@@ -140,9 +140,9 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => g.inScene).ToArray(); }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (obj) destroys.Add(new Pending { target = obj, due = Time.time + delay });
+            if (obj) destroys.Add(obj);
         }
 
         static void Remove(GameObject go)
@@ -260,8 +260,8 @@ namespace UnityEngine
     {
         public static float time;
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = Engine.FrameTime;
-        public static int frameCount;
+        internal const float fixedDeltaTime = Engine.FrameTime;
+        internal static int frameCount;
         internal static float frameDeltaTime, fixedAccumulator;
         /// <summary>In FixedUpdate this is the fixed step, as in Unity.</summary>
         public static float deltaTime { get { return Engine.InFixedStep ? fixedDeltaTime : frameDeltaTime; } }

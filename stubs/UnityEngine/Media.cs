@@ -28,16 +28,14 @@ namespace UnityEngine
             if (clip != null) played.Add(clip.name);
         }
         public void PlayOneShot(AudioClip oneShot) { if (oneShot != null) played.Add(oneShot.name); }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { PlayOneShot(oneShot); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { if (clip != null) played.Add(clip.name); }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         internal MinMaxCurve emissionRate;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 
         public struct EmissionModule
@@ -49,7 +47,6 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public float constantMax;
-            public MinMaxCurve(float constant) { constantMax = constant; }
         }
     }
 

@@ -29,8 +29,7 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float delay) { Engine.Destroy(obj, delay); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
         public static Object Instantiate(Object original)
         {
@@ -44,7 +43,6 @@ namespace UnityEngine
         }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         /// <summary>Active scene objects only; the array's element type is the asked type.</summary>
         public static Object[] FindObjectsOfType(Type type)
@@ -73,7 +71,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -83,9 +80,8 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfField; } }
-        public bool activeInHierarchy { get { return activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        internal bool activeInHierarchy { get { return activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         internal bool inScene { get { return !destroyed && !transform.root.gameObject.isAsset; } }
 
@@ -97,37 +93,28 @@ namespace UnityEngine
             else Engine.StopInactiveCoroutines();
         }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
+        internal Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>Active objects only: this one and its children.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(this, found, includeInactive);
+            Collect(this, found);
             return found.ToArray();
         }
-        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
+        static void Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             found.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, found, includeInactive);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
+            foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, found);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
+        Component AddComponent(Type type)
         {
             foreach (RequireComponent need in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(need.m_Type0) == null) AddComponent(need.m_Type0);
+                if (GetComponent(need.type) == null) AddComponent(need.type);
             Component c = Attach(type);
             if (c is MonoBehaviour) Engine.Awaken(this);
             return c;
@@ -151,10 +138,7 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -190,11 +174,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        internal Type type;
+        public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)]
@@ -249,7 +231,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f)
         {
-            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            return !f.IsInitOnly && !f.IsNotSerialized && f.IsPublic;
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map)

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         public Vector3 velocity;
@@ -25,7 +24,7 @@ namespace UnityEngine
         public void AddForceAtPosition(Vector3 f, Vector3 position)
         {
             force += f;
-            torque += Vector3.Cross(position - transform.TransformPoint(centerOfMass), f);
+            torque += Vector3.Cross(position - (transform.position + transform.rotation * centerOfMass), f);
         }
         public void AddRelativeTorque(Vector3 t) { torque += transform.TransformDirection(t); }
     }
@@ -33,14 +32,24 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        internal Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody body = t.GetComponent<Rigidbody>();
+                    if (body) return body;
+                }
+                return null;
+            }
+        }
     }
 
     public class SphereCollider : Collider
     {
-        public float radius = 0.5f;
-        public Vector3 center;
-        internal Vector3 worldCenter { get { return transform.TransformPoint(center); } }
+        public float radius = 1f;
+        internal Vector3 worldCenter { get { return transform.position; } }
     }
 
     public struct WheelFrictionCurve
@@ -52,7 +61,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider collider;
     }
 
     public class WheelCollider : Collider
@@ -60,8 +68,8 @@ namespace UnityEngine
         public float motorTorque;
         public float brakeTorque;
         public float steerAngle;
-        public float radius = 0.5f;
-        public float suspensionDistance = 0.3f;
+        public float radius = 0.4f;
+        public float suspensionDistance = 0.2f;
         public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1f };
         internal float spin;
 
@@ -75,7 +83,6 @@ namespace UnityEngine
             Vector3 p = transform.position;
             hit.point = new Vector3(p.x, 0f, p.z);
             hit.normal = Vector3.up;
-            hit.collider = this;
             return true;
         }
 
@@ -97,8 +104,6 @@ namespace UnityEngine
 
     public class ContactPoint
     {
-        public Vector3 point;
-        public Vector3 normal;
         public Collider thisCollider;
     }
 
@@ -106,9 +111,6 @@ namespace UnityEngine
     {
         public ContactPoint[] contacts;
         public Vector3 relativeVelocity;
-        public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit
@@ -118,7 +120,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         internal const int IgnoreCollisionLayer = 8;
         static readonly HashSet<(SphereCollider, SphereCollider)> touching = new HashSet<(SphereCollider, SphereCollider)>();
 
@@ -181,7 +183,7 @@ namespace UnityEngine
 
             // Yaw: torque about the vertical axis, and the front wheels' steer angle.
             Vector3 spin = body.angularVelocity + body.torque / (body.mass * 2f) * dt;
-            spin = new Vector3(0f, spin.y * (1f - Mathf.Clamp01(body.angularDrag * dt + (grounded.Length > 0 ? 5f * dt : 0f))), 0f);
+            spin = new Vector3(0f, spin.y * (1f - Mathf.Clamp01(grounded.Length > 0 ? 5f * dt : 0f)), 0f);
             float yaw = spin.y * Mathf.Rad2Deg * dt;
             WheelCollider steering = grounded.FirstOrDefault(w => w.steerAngle != 0f && t.InverseTransformPoint(w.transform.position).z > 0f);
             if (steering != null && wheels.Length > 1)
@@ -246,21 +248,19 @@ namespace UnityEngine
                         if (ib > 0f) rb.velocity += normal * impulse * ib;
                     }
                     if (touching.Contains((a, b))) continue;
-                    Vector3 point = a.worldCenter + normal * a.radius;
-                    Notify(a, b, ra, va - vb, point, -normal);
-                    Notify(b, a, rb, vb - va, point, normal);
+                    Notify(a, ra, va - vb);
+                    Notify(b, rb, vb - va);
                 }
             touching.Clear();
             touching.UnionWith(now);
         }
 
-        static void Notify(SphereCollider self, SphereCollider other, Rigidbody selfBody, Vector3 relative, Vector3 point, Vector3 normal)
+        static void Notify(SphereCollider self, Rigidbody selfBody, Vector3 relative)
         {
             Collision collision = new Collision
             {
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self } },
-                relativeVelocity = relative,
-                collider = other
+                contacts = new[] { new ContactPoint { thisCollider = self } },
+                relativeVelocity = relative
             };
             Engine.SendCollision(self.gameObject, collision);
             if (selfBody && selfBody.gameObject != self.gameObject) Engine.SendCollision(selfBody.gameObject, collision);

@@ -10,12 +10,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, LeftShift, RightShift, LeftControl,
-        UpArrow, DownArrow, LeftArrow, RightArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Mouse0, Mouse1, Mouse2,
-        JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-        JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+        Escape, LeftShift, LeftArrow, RightArrow, A, B, C, F, X, Y, Z
     }
 
     /// <summary>Keys and buttons go by name, case and spaces aside ("joystick button 7" is
@@ -31,10 +26,10 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Key(key.ToString())); }
         public static bool GetKeyDown(string name) { return down.Contains(Key(name)); }
-        public static bool GetKey(KeyCode key) { return GetKey(key.ToString()); }
-        public static bool GetKey(string name) { return held.Contains(Key(name)) || down.Contains(Key(name)); }
+        public static bool GetKey(KeyCode key) { return Held(key.ToString()); }
         public static bool GetButtonDown(string name) { return down.Contains(Key(name)); }
-        public static bool GetMouseButton(int button) { return GetKey("mouse" + button); }
+        public static bool GetMouseButton(int button) { return Held("mouse" + button); }
+        static bool Held(string name) { return held.Contains(Key(name)) || down.Contains(Key(name)); }
         public static float GetAxis(string name) { return axes.TryGetValue(Key(name), out float v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
 
@@ -53,10 +48,10 @@ namespace UnityEngine
     {
         /// <summary>Every logged line, in order; the host prints them.</summary>
         public static readonly List<string> logged = new List<string>();
-        public static void Log(object message) { logged.Add(message == null ? "Null" : message.ToString()); }
+        public static void Log(object message) { logged.Add(message == null ? "" : message.ToString()); }
         public static void LogWarning(object message) { logged.Add("Warning: " + message); }
         public static void LogError(object message) { logged.Add("Error: " + message); }
-        public static void LogException(Exception e) { logged.Add(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()); }
+        internal static void LogException(Exception e) { logged.Add(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()); }
     }
 
     /// <summary>Kept in a JSON file chosen by Engine.Reset, written on Save.</summary>
@@ -80,11 +75,11 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return store.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return store.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return store.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { DeleteKey(key); store.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); store.floats[key] = value; }
-        public static void SetString(string key, string value) { DeleteKey(key); store.strings[key] = value; }
+        public static void SetInt(string key, int value) { Remove(key); store.ints[key] = value; }
+        public static void SetFloat(string key, float value) { Remove(key); store.floats[key] = value; }
+        public static void SetString(string key, string value) { Remove(key); store.strings[key] = value; }
         public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key); }
+        static void Remove(string key) { store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key); }
         public static void DeleteAll() { store = new Store(); }
         public static void Save() { if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(store)); }
     }
@@ -119,7 +114,6 @@ namespace UnityEngine
         internal static void Reset() { assets.Clear(); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         /// <summary>Registered assets first, then Resources/path.txt (TextAsset) or .mat (Material)
         /// beside the program.</summary>
         public static Object Load(string path, Type type)
@@ -139,7 +133,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public TextAsset(string text) { this.text = text; }
+        internal TextAsset(string text) { this.text = text; }
     }
 
     public static class Cursor { public static bool visible = true; }
@@ -152,8 +146,6 @@ namespace UnityEngine
             switch (layerName)
             {
                 case "Default": return 0;
-                case "Ignore Raycast": return 2;
-                case "UI": return 5;
                 case "IgnoreCollision": return Physics.IgnoreCollisionLayer;
                 default: return -1;
             }

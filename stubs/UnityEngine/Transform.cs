@@ -9,9 +9,9 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentField;
         public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
+        internal Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent { get { return parentField; } set { SetParent(value, true); } }
+        public Transform parent { get { return parentField; } }
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 worldPosition = position;
@@ -40,21 +40,19 @@ namespace UnityEngine
             get { return parentField == null ? localRotation : parentField.rotation * localRotation; }
             set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition)
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z); }
+        public void LookAt(Transform target)
         {
-            Vector3 direction = worldPosition - position;
-            if (direction.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(direction);
+            Vector3 direction = target.position - position;
+            if (direction != Vector3.zero) rotation = Quaternion.LookRotation(direction);
         }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-        public Vector3 TransformPoint(Vector3 point) { return position + rotation * point; }
         public Vector3 InverseTransformPoint(Vector3 point) { return Quaternion.Inverse(rotation) * (point - position); }
     }
 }
