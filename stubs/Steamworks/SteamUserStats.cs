@@ -11,10 +11,10 @@ namespace Steamworks {
 			return true;
 		}
 
-		// The lookup always succeeds; achieved tells whether the achievement was set.
+		// Only names set here are known: for any other name the lookup fails and achieved is false.
 		public static bool GetAchievement (string name, out bool achieved) {
 			achieved = achievements.Contains(name);
-			return true;
+			return achieved;
 		}
 
 		// Nothing to upload here.
