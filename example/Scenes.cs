@@ -33,7 +33,7 @@ public static class Scenes
     {
         if (scene == "Intro" || scene == "WinScene") Credits(scene);
         else if (scene == "Menu" || scene == "MenuDLC") Menu();
-        else if (scene.StartsWith("Race")) Race();
+        else if (scene.StartsWith("Race")) Race(scene);
         else Debug.LogError("No scene named " + scene);
     }
 
@@ -145,7 +145,7 @@ public static class Scenes
         menu.loadPercentageText = Label("LoadPercentage", loading);
     }
 
-    static void Race()
+    static void Race(string scene)
     {
         Sounds();
         Transform canvas = Make("Canvas").transform;
@@ -176,6 +176,15 @@ public static class Scenes
         {
             float a = i * Mathf.PI * 2f / 12f;
             Make("Node" + i, path).transform.position = new Vector3(120f * (float)System.Math.Sin(a), 0f, 60f - 60f * (float)System.Math.Cos(a));
+        }
+        if (scene == "Race30" || scene == "Race31" || scene == "Race32")
+        {
+            // The jump missions' ramp (12 m long, 4 m high, 20 m wide): on the path from Node0 to Node1,
+            // facing along it, 44 m on, so a car gets past 50 mph before it.
+            Vector3 from = path.GetChild(0).position, to = path.GetChild(1).position;
+            Ramp ramp = Make<Ramp>("Ramp");
+            ramp.transform.rotation = Quaternion.LookRotation(to - from);
+            ramp.transform.position = from + ramp.transform.forward * 44f;
         }
         Transform grid = Make("SpawnPoints").transform;
         for (int i = 0; i < 6; i++)

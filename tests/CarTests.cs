@@ -189,13 +189,23 @@ public class CarTests : Game
     }
 
     [Theory]
-    [InlineData(25f, true)]
-    [InlineData(0f, false)]
-    public void C6_LongFastJumpCallsTheLine(float speed, bool called)
+    [InlineData(true, true)]
+    [InlineData(false, false)]
+    public void C6_LongFastJumpCallsTheLine(bool nitro, bool called)
     {
-        Car_Controller car = Started();
-        Place(car, new Vector3(0, 20, 0), speed);
-        Run(3);
+        // The car's own AI drives it along the path over Race30's ramp (4 m high): with nitro it
+        // leaves the edge near 70 mph and flies about 2 s; without, near 45 mph.
+        Car_Controller car = Started("Race30", 18);
+        car.GetComponent<PlayerControl>().enabled = false;
+        car.GetComponent<OpponentControl>().enabled = true;
+        car.usingNitro = nitro;
+        float top = 0;
+        for (int i = 0; i < 350; i++)
+        {
+            Frame();
+            top = System.Math.Max(top, car.transform.position.y);
+        }
+        Assert.True(top > 5); // it flew off the edge
         Assert.Equal(called, Played("whatajump1") || Played("whatajump2"));
     }
 }

@@ -3,6 +3,9 @@
 // along their heading, brake up to brakeTorque / radius without reversing, hold sideways slip by
 // sidewaysFriction.stiffness, and the front steer angle turns the body. Sphere colliders of
 // different bodies touch, push apart and call OnCollisionEnter once per contact.
+// The ground's one shape is a Ramp that a scene places (stand-in only): wheels meet the ground at the
+// ramp's height where they stand, a body climbing it takes the slope's upward speed, and off its far
+// edge the body flies on with the speed it has and falls under gravity until the ground meets it again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,15 +68,15 @@ namespace UnityEngine
         public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1f };
         internal float spin;
 
-        /// <summary>Touching the ground: the wheel's bottom within suspension reach of y = 0.</summary>
-        public bool isGrounded { get { return enabled && gameObject.activeInHierarchy && transform.position.y - radius <= suspensionDistance + 0.01f; } }
+        /// <summary>Touching the ground: the wheel's bottom within suspension reach of the ground under it.</summary>
+        public bool isGrounded { get { return enabled && gameObject.activeInHierarchy && transform.position.y - radius <= Physics.GroundHeight(transform.position) + suspensionDistance + 0.01f; } }
 
         public bool GetGroundHit(out WheelHit hit)
         {
             hit = new WheelHit();
             if (!isGrounded) return false;
             Vector3 p = transform.position;
-            hit.point = new Vector3(p.x, 0f, p.z);
+            hit.point = new Vector3(p.x, Physics.GroundHeight(p), p.z);
             hit.normal = Vector3.up;
             hit.collider = this;
             return true;
@@ -116,13 +119,31 @@ namespace UnityEngine
         public Collider collider;
     }
 
+    /// <summary>Stand-in only (Unity builds ramps from meshes): a ramp standing on the ground, width
+    /// wide, rising along the transform's forward from 0 at its position to height at length, where it
+    /// drops away.</summary>
+    public class Ramp : Component
+    {
+        public float length = 12f;
+        public float width = 20f;
+        public float height = 4f;
+
+        /// <summary>The surface's height at p where it is below p, else 0.</summary>
+        internal float HeightAt(Vector3 p)
+        {
+            Vector3 local = transform.InverseTransformPoint(p);
+            float y = height * local.z / length;
+            return local.z >= 0f && local.z <= length && Math.Abs(local.x) <= width / 2f && y <= p.y ? y : 0f;
+        }
+    }
+
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         internal const int IgnoreCollisionLayer = 8;
         static readonly HashSet<(SphereCollider, SphereCollider)> touching = new HashSet<(SphereCollider, SphereCollider)>();
 
-        internal static void Reset() { touching.Clear(); }
+        internal static void Reset() { touching.Clear(); rampsFrame = -1; }
 
         static T[] Live<T>() where T : Component
         {
@@ -147,6 +168,17 @@ namespace UnityEngine
                 hitInfo.collider = s;
             }
             return hitInfo.collider != null;
+        }
+
+        static Ramp[] ramps;
+        static int rampsFrame = -1;
+
+        /// <summary>The ground's height under p: the highest ramp surface below p, else 0. The scene's
+        /// ramps are looked up once a frame.</summary>
+        internal static float GroundHeight(Vector3 p)
+        {
+            if (rampsFrame != Time.frameCount) { ramps = Live<Ramp>(); rampsFrame = Time.frameCount; }
+            return ramps.Select(r => r.HeightAt(p)).DefaultIfEmpty(0f).Max();
         }
 
         internal static void Simulate(float dt)
@@ -200,18 +232,21 @@ namespace UnityEngine
             t.position += v * dt;
             foreach (WheelCollider w in wheels) w.spin = (w.spin + Vector3.Dot(v, forward) / w.radius * Mathf.Rad2Deg * dt) % 360f;
 
-            // The flat ground: nothing sinks below y = 0.
-            float lowest = t.position.y;
-            if (wheels.Length > 0) lowest = wheels.Min(w => w.transform.position.y - w.radius);
+            // The ground (y = 0, or a ramp's surface): nothing sinks below it; a body it holds on a ramp
+            // rises at the slope's speed, and keeps that speed off the edge.
+            float lowest = t.position.y - GroundHeight(t.position);
+            if (wheels.Length > 0) lowest = wheels.Min(w => w.transform.position.y - w.radius - GroundHeight(w.transform.position));
             else
             {
                 SphereCollider[] spheres = body.GetComponentsInChildren<SphereCollider>();
-                if (spheres.Length > 0) lowest = spheres.Min(s => s.worldCenter.y - s.radius);
+                if (spheres.Length > 0) lowest = spheres.Min(s => s.worldCenter.y - s.radius - GroundHeight(s.worldCenter));
             }
             if (lowest < 0f)
             {
                 t.position += new Vector3(0f, -lowest, 0f);
                 if (body.velocity.y < 0f) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+                foreach (Ramp r in ramps.Where(r => r.HeightAt(t.position) > 0f))
+                    body.velocity = new Vector3(body.velocity.x, Math.Max(body.velocity.y, Vector3.Dot(body.velocity, r.transform.forward) * r.height / r.length), body.velocity.z);
             }
             body.force = Vector3.zero;
             body.torque = Vector3.zero;
