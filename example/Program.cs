@@ -16,7 +16,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Engine.Reset(Path.Combine(Directory.GetCurrentDirectory(), "game.prefs"));
-        Engine.sceneBuilder = Scenes.Build;
+        Engine.sceneBuilder = name => { scene = null; Scenes.Build(name); };
         Engine.LoadScene(args.Length > 0 ? args[0] : "Intro");
         Report();
         string line;
@@ -33,6 +33,7 @@ public static class Program
                 case "hold": Input.Hold(words[1]); Frame(); break;
                 case "release": Input.Release(words[1]); Frame(); break;
                 case "click": Click(words[1], words.Skip(2).FirstOrDefault()); Frame(); break;
+                case "set": Set(words[1], string.Join(" ", words.Skip(2))); Frame(); break;
                 default:
                     foreach (string word in words)
                     {
@@ -54,8 +55,8 @@ public static class Program
         Report();
     }
 
-    /// <summary>Prints scene loads, sounds and log lines since the last frame; a line repeated
-    /// frame after frame is shown once.</summary>
+    /// <summary>Prints scene loads (a reload too), sounds and log lines since the last frame; a
+    /// line repeated frame after frame is shown once.</summary>
     static void Report()
     {
         if (Application.loadedLevelName != scene) Console.WriteLine("== Scene " + (scene = Application.loadedLevelName) + " ==");
@@ -75,10 +76,29 @@ public static class Program
         {
             MethodInfo method = script.GetType().GetMethod(handler);
             if (method == null) continue;
-            method.Invoke(script, method.GetParameters().Length == 0 ? null : new object[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType) });
+            Type type = method.GetParameters().FirstOrDefault()?.ParameterType;
+            object[] values;
+            try { values = type == null ? null : new[] { Convert.ChangeType(argument, type) }; }
+            catch (SystemException)
+            {
+                Console.WriteLine(handler + " needs " + (type == typeof(int) ? "a number" : type == typeof(bool) ? "true or false" : "a " + type.Name));
+                return;
+            }
+            method.Invoke(script, values);
             return;
         }
         Console.WriteLine("No button for " + handler);
+    }
+
+    /// <summary>Sets the named slider's value or input field's text, as dragging or typing does.</summary>
+    static void Set(string name, string value)
+    {
+        Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.name == name);
+        InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.name == name);
+        if (field) field.text = value;
+        else if (!slider) Console.WriteLine("No slider or input field named " + name);
+        else if (float.TryParse(value, out float number)) slider.value = number;
+        else Console.WriteLine(name + " needs a number");
     }
 
     static void Show()
@@ -88,6 +108,8 @@ public static class Program
             Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
         foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
             Console.WriteLine(slider.name + " [" + slider.value + "]");
+        foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            Console.WriteLine(field.name + ": " + field.text);
         foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
             Console.WriteLine(toggle.name + (toggle.isOn ? " [x]" : " [ ]"));
         foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.enabled))

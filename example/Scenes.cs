@@ -203,7 +203,6 @@ public static class Scenes
         race.enableReplay = true;
         race.pathContainer = path;
         race.spawnpointContainer = grid;
-        race.checkpointContainer = Make("Checkpoints").transform;
         race.startPoint = start;
         race.playerCar = (GameObject)Resources.Load("DinkyDeux");
         race.opponentCars = new List<GameObject> { Car("Opponent Red", false), Car("Opponent Green", false), Car("Opponent Yellow", false) };
