@@ -213,7 +213,6 @@ public static class Scenes
         race.forceWrongwayRespawn = true;
         race.pathContainer = path;
         race.spawnpointContainer = grid;
-        race.checkpointContainer = Make("Checkpoints").transform;
         race.startPoint = start;
         race.playerCar = (GameObject)Resources.Load("DinkyDeux");
         race.opponentCars = new List<GameObject> { Car("Opponent Red", false), Car("Opponent Green", false), Car("Opponent Yellow", false) };
