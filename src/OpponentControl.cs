@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class OpponentControl : MonoBehaviour {
 
 	public float cautionSpeed = 40f; // mph it keeps to in sharp turns
-	public float nodeReachDistance = 10f;
+	private float nodeReachDistance = 10f;
 	private Car_Controller car;
 	private List<Transform> nodes = new List<Transform>();
 	private int currentNode;

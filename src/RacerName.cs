@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class RacerName : MonoBehaviour {
 
 	public Transform target;
-	public Vector3 offset = new Vector3(0, 2.5f, 0);
+	private Vector3 offset = new Vector3(0, 2.5f, 0);
 	private Text label;
 
 	void Start () {
@@ -15,14 +15,8 @@ public class RacerName : MonoBehaviour {
 	}
 
 	void Update () {
-		// The racer is gone, so is its tag.
-		if (!target) {
-			Destroy(gameObject);
-			return;
-		}
 		transform.position = target.position + offset;
 		// Read every frame, so a name changed later (such as "(K.O)") shows.
-		if (label)
-			label.text = target.name;
+		label.text = target.name;
 	}
 }

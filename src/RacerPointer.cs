@@ -6,14 +6,9 @@ using UnityEngine;
 public class RacerPointer : MonoBehaviour {
 
 	public Transform target;
-	public Vector3 offset = new Vector3(0, 5, 0);
+	private Vector3 offset = new Vector3(0, 5, 0);
 
 	void Update () {
-		// The racer is gone, so is its pointer.
-		if (!target) {
-			Destroy(gameObject);
-			return;
-		}
 		transform.position = target.position + offset;
 	}
 }

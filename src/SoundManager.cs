@@ -18,17 +18,13 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	void Update () {
-		if (musicSource)
-			musicSource.volume = musicVolume;
+		musicSource.volume = musicVolume;
 	}
 
 	// Replaces whatever the effects source is playing.
 	public void PlaySound (string name) {
-		AudioClip clip = FindSound(name);
-		if (clip) {
-			effectsSource.clip = clip;
-			effectsSource.Play();
-		}
+		effectsSource.clip = FindSound(name);
+		effectsSource.Play();
 	}
 
 	// With overlap the clip plays over what is already playing.
@@ -37,9 +33,7 @@ public class SoundManager : MonoBehaviour {
 			PlaySound(name);
 			return;
 		}
-		AudioClip clip = FindSound(name);
-		if (clip)
-			effectsSource.PlayOneShot(clip);
+		effectsSource.PlayOneShot(FindSound(name));
 	}
 
 	public void PlayClip (AudioClip clip, Vector3 position, float volume) {
@@ -53,10 +47,9 @@ public class SoundManager : MonoBehaviour {
 
 	AudioClip FindSound (string name) {
 		foreach (AudioClip clip in sounds) {
-			if (clip && clip.name == name)
+			if (clip.name == name)
 				return clip;
 		}
-		Debug.LogWarning("Sound not found: " + name);
 		return null;
 	}
 }

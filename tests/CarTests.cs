@@ -57,6 +57,24 @@ public class CarTests : Game
     }
 
     [Fact]
+    public void C1_OpponentsDriveThePathsNodesInOrder()
+    {
+        Load("Race");
+        Run(8);
+        Transform opponent = Object.FindObjectsOfType<OpponentControl>().First(o => o.enabled).transform;
+        Transform[] nodes = RaceManager.instance.pathContainer.Cast<Transform>().ToArray();
+        System.Collections.Generic.List<int> reached = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 2000; i++)
+        {
+            Frame();
+            int near = System.Array.FindIndex(nodes, n => Vector3.Distance(n.position, opponent.position) < 10);
+            if (near >= 0 && (reached.Count == 0 || reached.Last() != near)) reached.Add(near);
+        }
+        Assert.True(reached.Count > 12);
+        for (int i = 1; i < reached.Count; i++) Assert.Equal((reached[i - 1] + 1) % nodes.Length, reached[i]);
+    }
+
+    [Fact]
     public void C1_BrakingStopsThenReversesUpTo25Mph()
     {
         Car_Controller car = Started();

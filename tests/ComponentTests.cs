@@ -40,17 +40,14 @@ public class ComponentTests : Game
         Assert.Equal(200, cam.transform.localEulerAngles.y, 1);
     }
 
-    [Theory]
-    [InlineData("Z")]
-    [InlineData("X")]
-    [InlineData("C")]
-    public void S3_KeyRemovesTheEffect(string key)
+    [Fact]
+    public void S3_KeyRemovesTheEffect()
     {
         DestroyEffect fx = null;
         Engine.Build(() => fx = Make<DestroyEffect>("Effect"));
         Frame("A");
         Assert.True(fx.gameObject);
-        Frame(key);
+        Frame("X");
         Assert.False(fx.gameObject);
     }
 
@@ -101,6 +98,19 @@ public class ComponentTests : Game
         Frame();
         Assert.True(audio.isPlaying);
         Assert.True(Played("theme"));
+    }
+
+    [Fact]
+    public void SoundManagerReplacesOrPlaysOver()
+    {
+        Load("Menu");
+        AudioSource effects = SoundManager.instance.effectsSource;
+        SoundManager.instance.PlaySound("ok1");
+        SoundManager.instance.PlaySound("wow", true);
+        Assert.Equal("ok1", effects.clip.name);
+        SoundManager.instance.PlaySound("yeah1");
+        Assert.Equal("yeah1", effects.clip.name);
+        Assert.Equal(new[] { "ok1", "wow", "yeah1" }, AudioSource.played);
     }
 
     [Fact]

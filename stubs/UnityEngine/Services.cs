@@ -49,7 +49,6 @@ namespace UnityEngine
         /// <summary>Every logged line, in order; the host prints them.</summary>
         public static readonly List<string> logged = new List<string>();
         public static void Log(object message) { logged.Add(message == null ? "" : message.ToString()); }
-        public static void LogWarning(object message) { logged.Add("Warning: " + message); }
         public static void LogError(object message) { logged.Add("Error: " + message); }
         internal static void LogException(Exception e) { logged.Add(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()); }
     }
