@@ -121,6 +121,8 @@ public static class Program
                 ", nitro " + car.nitroCapacity.ToString("F2") + (damage ? ", damage " + damage.value : "") +
                 ", lap " + car.GetComponent<Statistics>().lap + ", rank " + car.GetComponent<Statistics>().rank);
         }
+        GameObject ghost = GameObject.Find("Ghost");
+        if (ghost) Console.WriteLine("ghost at " + ghost.transform.position);
         Console.WriteLine("currency: £ " + PlayerData.currency.ToString("N0"));
     }
 }

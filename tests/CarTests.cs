@@ -117,7 +117,7 @@ public class CarTests : Game
         Input.Hold("LeftShift");
         Run(0.5f);
         Assert.True(Played("nitro") && car.nitroAudioSource.isPlaying);
-        Assert.True(car.nitroGroup.activeSelf);
+        Assert.True(car.nitroGroup.active);
         Assert.All(car.nitroGroup.GetComponentsInChildren<ParticleSystem>(), p => Assert.True(p.emission.rate.constantMax > 0));
 
         Input.Release("LeftShift");

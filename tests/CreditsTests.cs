@@ -22,7 +22,7 @@ public class CreditsTests : Game
         foreach (var s in shown)
         {
             At(s.at);
-            for (int i = 0; i < 4; i++) Assert.Equal(i == s.text, texts[i].activeSelf);
+            for (int i = 0; i < 4; i++) Assert.Equal(i == s.text, texts[i].active);
             if (s.alpha >= 0) Assert.Equal(s.alpha, Fader.Instance.alpha, 0.02f);
         }
         Assert.Equal("Intro", Application.loadedLevelName);
@@ -58,9 +58,9 @@ public class CreditsTests : Game
         {
             At(23.9f);
             Assert.True(Played("retirement1"));
-            Assert.False(explosion.activeSelf);
+            Assert.False(explosion.active);
             At(24.1f);
-            Assert.True(explosion.activeSelf);
+            Assert.True(explosion.active);
             At(35.9f);
             Assert.Equal("WinScene", Application.loadedLevelName);
             At(36.1f);

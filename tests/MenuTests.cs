@@ -16,7 +16,7 @@ public class MenuTests : Game
 
     static GameObject[] Panels(MenuManager m) { return new[] { m.mainPanel, m.vehicleSelection, m.trackSelection, m.settingsPanel }; }
 
-    static GameObject Shown(MenuManager m) { return Panels(m).Single(p => p.activeSelf); }
+    static GameObject Shown(MenuManager m) { return Panels(m).Single(p => p.active); }
 
     [Fact]
     public void M1_KeysAndButtonsSwitchPanels()
@@ -161,8 +161,8 @@ public class MenuTests : Game
         Assert.Equal("7", TextOf("TrackLaps"));
         Assert.Equal("4", TextOf("TrackOpponents"));
         Frame("X");
-        Assert.True(m.loadingPanel.activeSelf);
-        Assert.DoesNotContain(Panels(m), p => p.activeSelf);
+        Assert.True(m.loadingPanel.active);
+        Assert.DoesNotContain(Panels(m), p => p.active);
         Assert.NotEqual("", TextOf("DasHint"));
         Assert.Equal("DinkyDeux", PlayerPrefs.GetString("PlayerVehicle"));
         Assert.Equal("LapKnockout", PlayerPrefs.GetString("RaceType"));
@@ -246,12 +246,12 @@ public class MenuTests : Game
         Frame();
         Assert.True(Played("bleet_sound1"));
         Assert.StartsWith("@", TextOf("Bleeter"));
-        Assert.True(m.bleetpic.activeSelf);
+        Assert.True(m.bleetpic.active);
         Run(4.98f);
         Assert.StartsWith("@", TextOf("Bleeter"));
         Frame();
         Assert.Equal("", TextOf("Bleeter"));
-        Assert.False(m.bleetpic.activeSelf);
+        Assert.False(m.bleetpic.active);
     }
 
     [Fact]

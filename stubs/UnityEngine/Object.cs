@@ -80,7 +80,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeSelf { get { return activeSelfField; } }
         internal bool activeInHierarchy { get { return activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         internal bool inScene { get { return !destroyed && !transform.root.gameObject.isAsset; } }
