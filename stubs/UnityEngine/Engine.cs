@@ -56,7 +56,7 @@ namespace UnityEngine
 
         /// <summary>Runs a builder with Awake held back until it has set every field, as a scene
         /// file would; then wakes the active scene objects.</summary>
-        public static void Build(Action builder)
+        internal static void Build(Action builder)
         {
             deferAwake++;
             try { builder(); }

@@ -126,9 +126,9 @@ namespace UnityEngine
     /// drops away.</summary>
     public class Ramp : Component
     {
-        public float length = 12f;
-        public float width = 20f;
-        public float height = 4f;
+        internal float length = 12f;
+        internal float width = 20f;
+        internal float height = 4f;
 
         /// <summary>The surface's height at p where it is below p, else 0.</summary>
         internal float HeightAt(Vector3 p)
