@@ -28,10 +28,10 @@ public class Statistics : MonoBehaviour {
 			if (node != container)
 				nodes.Add(node);
 		}
-		// The first node to pass is the nearest one, or the one after it when the racer starts past it.
+		// The first node to pass is the nearest one; a racer that starts past it has passed it.
 		nextNode = nodes.IndexOf(NearestNode(container));
 		if (Passed(nodes[nextNode]))
-			nextNode = (nextNode + 1) % nodes.Count;
+			PassNode();
 	}
 
 	void Update () {
