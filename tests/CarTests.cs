@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,7 +64,7 @@ public class CarTests : Game
         Run(8);
         Transform opponent = Object.FindObjectsOfType<OpponentControl>().First(o => o.enabled).transform;
         Transform[] nodes = RaceManager.instance.pathContainer.Cast<Transform>().ToArray();
-        System.Collections.Generic.List<int> reached = new System.Collections.Generic.List<int>();
+        List<int> reached = new List<int>();
         for (int i = 0; i < 2000; i++)
         {
             Frame();
