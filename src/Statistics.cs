@@ -29,7 +29,7 @@ public class Statistics : MonoBehaviour {
 				nodes.Add(node);
 		}
 		// The first node to pass is the nearest one; a racer that starts past it has passed it.
-		nextNode = nodes.IndexOf(NearestNode(container));
+		nextNode = nodes.IndexOf(NearestNode());
 		if (Passed(nodes[nextNode]))
 			PassNode();
 	}
@@ -38,7 +38,7 @@ public class Statistics : MonoBehaviour {
 		RaceManager race = RaceManager.instance;
 		// Wrong way: moving faster than 1 m/s against the nearest node's direction (each node
 		// faces the next one, see RaceManager.ConfigureNodes).
-		Transform node = NearestNode(race.pathContainer);
+		Transform node = NearestNode();
 		goingWrongway = rigid.velocity.magnitude > 1f && Vector3.Dot(rigid.velocity, node.forward) < 0f;
 		if (!race.raceStarted)
 			return;
@@ -115,12 +115,10 @@ public class Statistics : MonoBehaviour {
 		return Vector3.Distance(transform.position, nodes[nextNode].position);
 	}
 
-	Transform NearestNode (Transform container) {
+	Transform NearestNode () {
 		Transform nearest = null;
 		float nearestDistance = float.MaxValue;
-		foreach (Transform node in container.GetComponentsInChildren<Transform>()) {
-			if (node == container)
-				continue;
+		foreach (Transform node in nodes) {
 			float distance = Vector3.Distance(transform.position, node.position);
 			if (distance < nearestDistance) {
 				nearestDistance = distance;
