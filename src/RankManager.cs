@@ -34,10 +34,17 @@ public class RankManager : MonoBehaviour {
 			if (!racer.knockedOut)
 				racers.Add(racer);
 		}
-		racers.Sort((a, b) => a.lap != b.lap ? b.lap.CompareTo(a.lap)
-			: a.nodesPassed != b.nodesPassed ? b.nodesPassed.CompareTo(a.nodesPassed)
-			: a.NextNodeDistance().CompareTo(b.NextNodeDistance()));
+		racers.Sort(CompareRacers);
 		for (int i = 0; i < racers.Count; i++)
 			racers[i].rank = i + 1;
+	}
+
+	// The racer ahead sorts first.
+	int CompareRacers (Statistics a, Statistics b) {
+		if (a.lap != b.lap)
+			return b.lap.CompareTo(a.lap);
+		if (a.nodesPassed != b.nodesPassed)
+			return b.nodesPassed.CompareTo(a.nodesPassed);
+		return a.NextNodeDistance().CompareTo(b.NextNodeDistance());
 	}
 }

@@ -21,7 +21,8 @@ public class Statistics : MonoBehaviour {
 	private const float WrongwayRespawnDelay = 3f; // seconds the wrong way before a respawn
 	private Rigidbody rigid;
 
-	void Start () {
+	// Set up as the racer is spawned, so RankManager never ranks a racer without its nodes.
+	void Awake () {
 		rigid = GetComponent<Rigidbody>();
 		Transform container = RaceManager.instance.pathContainer;
 		foreach (Transform node in container.GetComponentsInChildren<Transform>()) {
@@ -44,7 +45,7 @@ public class Statistics : MonoBehaviour {
 			return;
 
 		lapTime += Time.deltaTime;
-		if (Passed(nodes[nextNode]))
+		if (node == nodes[nextNode] && Passed(node))
 			PassNode();
 
 		// Going the wrong way for a few seconds puts the racer back on the last node it passed.
@@ -55,7 +56,8 @@ public class Statistics : MonoBehaviour {
 		}
 	}
 
-	// A node is passed once the racer is past the line through it, across the way it faces.
+	// A node is passed once the racer is past the line through it, across the way it faces. Update
+	// asks only while the node is the racer's nearest, so a racer passes a node only where it is.
 	bool Passed (Transform node) {
 		return Vector3.Dot(transform.position - node.position, node.forward) > 0f;
 	}
@@ -88,15 +90,18 @@ public class Statistics : MonoBehaviour {
 		}
 		lapTime = 0f;
 
-		// LapKnockout: once every racer still in has completed this lap, the last of them is out.
-		if (race._raceType == RaceManager.RaceType.LapKnockout && !knockedOut && RankManager.instance.racerCount > 1) {
-			bool last = true;
+		// LapKnockout: once every racer still in but one has completed this lap, that one is out.
+		if (race._raceType == RaceManager.RaceType.LapKnockout && !knockedOut) {
+			Statistics last = null;
+			int behind = 0;
 			foreach (Statistics racer in FindObjectsOfType(typeof(Statistics)) as Statistics[]) {
-				if (!racer.knockedOut && racer.lap < lap)
-					last = false;
+				if (!racer.knockedOut && racer.lap < lap) {
+					last = racer;
+					behind++;
+				}
 			}
-			if (last)
-				race.KnockoutRacer(gameObject);
+			if (behind == 1)
+				race.KnockoutRacer(last.gameObject);
 		}
 		if (player && lap >= race.totalLaps && !knockedOut && !race.raceCompleted) {
 			RankManager.instance.RefreshRanks();

@@ -353,12 +353,14 @@ public class RaceTests : Game
     public void R9_AfterAKnockOut(string button, bool dlc, string scene)
     {
         if (dlc) BuyDlc();
-        RaceManager race = Race();
+        RaceManager race = Race(opponents: 1);
         Damage.value = 199;
         Frame();
         Frame(button);
         Assert.Equal(scene, Application.loadedLevelName);
         Assert.NotSame(race, Object.FindObjectOfType(typeof(RaceManager)));
+        Frame();
+        Assert.False(Logged("InvalidOperationException"));
     }
 
     [Fact]
@@ -541,15 +543,13 @@ public class RaceTests : Game
     }
 
     [Fact]
-    public void R18_LapKnockoutPutsTheLastOfTheLapOut()
+    public void R18_LapKnockoutPutsOutTheLastRacerYetToCompleteTheLap()
     {
         RaceManager race = FromMenu("LapKnockout", 1, 9);
-        Statistics player = Autopilot();
-        player.GetComponent<Car_Controller>().topSpeed = 30;
+        Statistics player = Player.GetComponent<Statistics>();
         Statistics opponent = Racers().Single(r => r != player);
         RunUntil(() => opponent.lap == 1);
-        Assert.False(opponent.knockedOut || player.knockedOut);
-        RunUntil(() => player.lap == 1);
+        Assert.Equal(0, player.lap);
         Assert.True(player.knockedOut);
         Assert.False(opponent.knockedOut);
         Assert.True(race.raceKO);
@@ -590,22 +590,24 @@ public class RaceTests : Game
     }
 
     [Fact]
-    public void R20_AWrongWayRacerIsPutBackOnItsLastNode()
+    public void R20_AWrongWayRacerIsPutBackOnTheLastNodeItReached()
     {
         RaceManager race = Race();
         Statistics player = Autopilot();
-        RunUntil(() => player.nodesPassed == 3);
-        Transform node = race.pathContainer.Cast<Transform>().OrderBy(n => Vector3.Distance(n.position, Player.transform.position)).First();
+        Transform passed = race.pathContainer.GetChild(2), next = race.pathContainer.GetChild(3);
+        RunUntil(() => Vector3.Distance(next.position, Player.transform.position) < 20);
+        Assert.Equal(3, player.nodesPassed);
+        // Turns back short of the next node, across the infield and the lines through the nodes after it.
         Player.GetComponent<OpponentControl>().enabled = false;
         Player.GetComponent<PlayerControl>().enabled = true;
-        Player.transform.rotation = Quaternion.LookRotation(-node.forward);
+        Player.transform.rotation = Quaternion.LookRotation(new Vector3(-1, 0, 0));
         Player.GetComponent<Rigidbody>().velocity = Vector3.zero;
         Input.SetAxis("Vertical", 1);
-        Run(3);
-        Assert.True(player.goingWrongway);
+        RunUntil(() => player.goingWrongway);
         RunUntil(() => Player.GetComponent<Rigidbody>().velocity == Vector3.zero);
-        Assert.Equal(node.position + Vector3.up * 2, Player.transform.position);
-        Assert.Equal(node.rotation, Player.transform.rotation);
+        Assert.Equal(3, player.nodesPassed);
+        Assert.Equal(passed.position + Vector3.up * 2, Player.transform.position);
+        Assert.Equal(passed.rotation, Player.transform.rotation);
         Assert.Equal(Ignore, Layer(Player));
     }
 }
