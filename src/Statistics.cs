@@ -64,15 +64,17 @@ public class Statistics : MonoBehaviour {
 
 	void PassNode () {
 		nodesPassed++;
+		// The next node is set first, so a lap completed here ranks by the distance to it.
+		bool finishLine = nextNode == 0;
+		nextNode = (nextNode + 1) % nodes.Count;
 		// Node 0 completes a lap when every other node was passed since the last lap or the start.
-		if (nextNode == 0) {
+		if (finishLine) {
 			if (lapNodes == nodes.Count - 1)
 				CompleteLap();
 			lapNodes = 0;
 		} else {
 			lapNodes++;
 		}
-		nextNode = (nextNode + 1) % nodes.Count;
 	}
 
 	void CompleteLap () {
