@@ -24,26 +24,31 @@ public static class Program
         {
             string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) { Frame(); continue; }
-            switch (words[0])
+            // A mistyped command (a missing or unreadable argument) gets a line, and the run goes on.
+            try
             {
-                case "wait":
-                    for (int i = (int)Math.Round(float.Parse(words[1]) / Engine.FrameTime); i > 0 && !Engine.Quit; i--) Frame();
-                    break;
-                case "show": Show(); break;
-                case "hold": Input.Hold(words[1]); Frame(); break;
-                case "release": Input.Release(words[1]); Frame(); break;
-                case "click": Click(words[1], words.Skip(2).FirstOrDefault()); Frame(); break;
-                case "set": Set(words[1], string.Join(" ", words.Skip(2))); Frame(); break;
-                default:
-                    foreach (string word in words)
-                    {
-                        string[] axis = word.Split('=');
-                        if (axis.Length == 2) Input.SetAxis(axis[0], float.Parse(axis[1]));
-                        else Input.Press(word);
-                    }
-                    Frame();
-                    break;
+                switch (words[0])
+                {
+                    case "wait":
+                        for (int i = (int)Math.Round(float.Parse(words[1]) / Engine.FrameTime); i > 0 && !Engine.Quit; i--) Frame();
+                        break;
+                    case "show": Show(); break;
+                    case "hold": Input.Hold(words[1]); Frame(); break;
+                    case "release": Input.Release(words[1]); Frame(); break;
+                    case "click": Click(words[1], words.Skip(2).FirstOrDefault()); Frame(); break;
+                    case "set": Set(words[1], string.Join(" ", words.Skip(2))); Frame(); break;
+                    default:
+                        foreach (string word in words)
+                        {
+                            string[] axis = word.Split('=');
+                            if (axis.Length == 2) Input.SetAxis(axis[0], float.Parse(axis[1]));
+                            else Input.Press(word);
+                        }
+                        Frame();
+                        break;
+                }
             }
+            catch (Exception) { Console.WriteLine("Not understood: " + line); }
         }
         PlayerPrefs.Save();
         Console.WriteLine(Engine.Quit ? "The game quit." : "End of input.");

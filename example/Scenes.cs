@@ -186,9 +186,11 @@ public static class Scenes
             ramp.transform.rotation = Quaternion.LookRotation(to - from);
             ramp.transform.position = from + ramp.transform.forward * 44f;
         }
+        // The grid: two columns behind Node0, facing along the path as the StartPoint does.
         Transform grid = Make("SpawnPoints").transform;
+        grid.rotation = Quaternion.Euler(0f, 90f, 0f);
         for (int i = 0; i < 6; i++)
-            Make("Spawn" + (i + 1), grid).transform.position = new Vector3(i % 2 == 0 ? -3f : 3f, 0.5f, -8f * (i / 2));
+            Make("Spawn" + (i + 1), grid).transform.localPosition = new Vector3(i % 2 == 0 ? -3f : 3f, 0.5f, -4f - 8f * (i / 2));
         Transform start = Make("StartPoint").transform;
         start.position = new Vector3(0f, 0.5f, 5f);
         start.rotation = Quaternion.Euler(0f, 90f, 0f);

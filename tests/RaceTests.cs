@@ -191,6 +191,10 @@ public class RaceTests : Game
         Run(0.2f);
         Assert.Equal(1002, PlayerData.currency);
         Assert.Equal("£ 1,002", TextOf("Currency"));
+        // Turned round at speed: the wrong way pays nothing.
+        Rigidbody body = Player.GetComponent<Rigidbody>();
+        body.velocity = -body.velocity;
+        Player.transform.rotation = Quaternion.LookRotation(body.velocity);
         Run(1);
         Assert.True(Player.GetComponent<Statistics>().goingWrongway);
         Run(1.5f);

@@ -121,8 +121,8 @@ namespace UnityEngine
             }
             if (pendingAsync != null)
             {
-                pendingAsync.progress = Math.Min(0.9f, pendingAsync.progress + 0.3f);
-                if (pendingAsync.progress >= 0.9f)
+                pendingAsync.progress = Math.Min(1f, pendingAsync.progress + 0.3f);
+                if (pendingAsync.progress >= 1f)
                 {
                     AsyncOperation done = pendingAsync;
                     pendingAsync = null;

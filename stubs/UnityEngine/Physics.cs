@@ -142,7 +142,7 @@ namespace UnityEngine
     public static class Physics
     {
         static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        internal const int IgnoreCollisionLayer = 8;
+        internal const int IgnoreCollisionLayer = 1;
         static readonly HashSet<(SphereCollider, SphereCollider)> touching = new HashSet<(SphereCollider, SphereCollider)>();
 
         internal static void Reset() { touching.Clear(); rampsFrame = -1; }

@@ -142,12 +142,7 @@ namespace UnityEngine
     {
         public static int NameToLayer(string layerName)
         {
-            switch (layerName)
-            {
-                case "Default": return 0;
-                case "IgnoreCollision": return Physics.IgnoreCollisionLayer;
-                default: return -1;
-            }
+            return layerName == "IgnoreCollision" ? Physics.IgnoreCollisionLayer : 0;
         }
     }
 }
