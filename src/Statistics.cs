@@ -57,7 +57,7 @@ public class Statistics : MonoBehaviour {
 	}
 
 	// A node is passed once the racer is past the line through it, across the way it faces. Update
-	// asks only while the node is the racer's nearest, so a racer passes a node only where it is.
+	// asks only while the node is the racer's nearest, so a node counts only once the racer reaches it.
 	bool Passed (Transform node) {
 		return Vector3.Dot(transform.position - node.position, node.forward) > 0f;
 	}
