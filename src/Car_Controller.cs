@@ -430,6 +430,10 @@ public class Car_Controller : MonoBehaviour
 		// 0.2–0.3.
 		upperGear = gearRatio[i];
 
+		// A car without an engine audio source has no pitch or volume to change
+		if ( !engineAudioSource )
+			return;
+
 		// Change the pitch on the engine depending on the gears
 		engineAudioSource.pitch = ( ( currentSpeed + lowerGear ) / ( upperGear + lowerGear ) ) + 1;
 
@@ -782,8 +786,8 @@ public class Car_Controller : MonoBehaviour
             
             // If the user isn't using nitro and the nitro switcher is on automatic
             if( !usingNitro && nitroSwitcher.value == 0.0f )
-                // Regenerate it relative to the current speed, amplified by * 8.
-                nitroCapacity = Mathf.MoveTowards(nitroCapacity, 1.0f, nitroRegenerationRate * Time.deltaTime / currentSpeed * 8);
+                // Regenerate it relative to the current speed, taken as at least 1 mph, amplified by * 8.
+                nitroCapacity = Mathf.MoveTowards(nitroCapacity, 1.0f, nitroRegenerationRate * Time.deltaTime / Mathf.Max(currentSpeed, 1) * 8);
             else if ( !usingNitro && nitroSwitcher.value == 1.0f )
                 nitroCapacity = Mathf.MoveTowards(nitroCapacity, 1.0f, 100);
         }

@@ -715,19 +715,19 @@ public class MenuManager : MonoBehaviour {
 
 
 				//MENU KEYS
-				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active) {
+				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active && menuState != MenuState.Loading) {
 					if (Input.GetButtonDown ("Fire9") || Input.GetKeyDown(KeyCode.Y))
 						Back();
 				}
-				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active) {
+				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active && menuState != MenuState.Loading) {
 					if (Input.GetButtonDown ("Fire7") || Input.GetKeyDown(KeyCode.X))
 						ToVehicleSelection();
 				}
-				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active) {
+				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active && menuState != MenuState.Loading) {
 					if (Input.GetButtonDown ("Fire5") || Input.GetKeyDown(KeyCode.A))
 						ToTrackSelection();
 				}
-				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active) {
+				if (!vehicleSelection.active && !trackSelection.active && !settingsPanel.active && menuState != MenuState.Loading) {
 					if (Input.GetButtonDown ("Fire6") || Input.GetKeyDown(KeyCode.B))
 						ToSettings();
 				}

@@ -55,6 +55,10 @@ public class CarTests : Game
         Run(0.2f);
         Assert.InRange(car.FL_WheelCollider.steerAngle, 15f, 29f);
         Assert.InRange(car.transform.eulerAngles.y, 10f, 90f);
+
+        car.engineAudioSource = null;
+        Frame();
+        Assert.False(Logged("NullReferenceException"));
     }
 
     [Fact]

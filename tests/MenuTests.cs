@@ -168,6 +168,8 @@ public class MenuTests : Game
         Assert.Equal("LapKnockout", PlayerPrefs.GetString("RaceType"));
         Assert.Equal(4, PlayerPrefs.GetInt("Opponents"));
         Assert.Equal(7, PlayerPrefs.GetInt("Laps"));
+        Frame("A");
+        Assert.DoesNotContain(Panels(m), p => p.active);
 
         Image bar = m.loadPercentageBar;
         Text percent = m.loadPercentageText;

@@ -119,6 +119,7 @@ namespace UnityEngine
         internal const float Deg2Rad = PI / 180f;
         internal const float Rad2Deg = 180f / PI;
         public static float Abs(float f) { return Math.Abs(f); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
