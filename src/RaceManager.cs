@@ -491,13 +491,13 @@ StartCoroutine(NoMoneyPause ());
 if((Input.GetKeyDown(KeyCode.X) || Input.GetButtonDown ("Fire7")) && gomode ==1 && GetDamageSlider.value > 0){
 //Called on a chance during the race
 if(perky_phone_mast.active == true){
-StartCoroutine(CrashCall ());
+StartCoroutine(PhoneCall ());
 }else if (perky_wrench_mast.active == true){
 StartCoroutine(WrenchCall ()); 
 }else if (perky_watch_mast.active == true){
-StartCoroutine(PhoneCall ());
+StartCoroutine(WatchCall ());
 }else if (perky_cash_mast.active == true){
-StartCoroutine(CameraCall ()); 
+StartCoroutine(CashCall ()); 
 }else if (perky_nitro_mast.active == true) {
 StartCoroutine(NitroCall ());
 }
@@ -604,7 +604,7 @@ Application.LoadLevel("Menu");//Get the Standrad Level Up
 	}
 
 	
-IEnumerator PhoneCall () {
+IEnumerator WatchCall () {
 perky_watch_mast.active = false;
 // WaitForSeconds runs on scaled time, so 3 seconds at a time scale of 1.5 pass in 2 real seconds.
 // Then the scale returns to 1 and the bonus is paid.
@@ -621,7 +621,7 @@ RaceUI.instance.ShowRaceInfo ("+£250", 2.0f);
 
 
 
-IEnumerator CameraCall () {
+IEnumerator CashCall () {
 perky_cash_mast.active = false;
 SoundManager.instance.PlaySound ("perkcash1", true);
 // 1 to 4 inclusive, mapping to 75, 150, 250 or 50.
@@ -667,7 +667,7 @@ yield return new WaitForSeconds (0.5f);
 print(Time.time);
 }
 
-IEnumerator CrashCall () {
+IEnumerator PhoneCall () {
 perky_phone_mast.active = false;
 // At a time scale of 0.1 every scaled wait below lasts ten times longer in real time. A 1.3 second
 // wait keeps the game slowed for about 13 real seconds while the clip plays.
