@@ -61,10 +61,10 @@ public class RaceManager : MonoBehaviour {
 	[Header("Menu UI")]
 	public Text currency;
 	public Text damagefees;
-	public GameObject handy;
-	public GameObject handy2;
-	public GameObject handy3;
-	public GameObject handy4;
+	public GameObject playerCamera;
+	public GameObject failCamera;
+	public GameObject introCamera3;
+	public GameObject introCamera2;
 	public GameObject perky_phone_mast;
 	public GameObject perky_wrench_mast;
 	public GameObject perky_watch_mast;
@@ -99,10 +99,10 @@ public class RaceManager : MonoBehaviour {
 		GetDamageSlider = mediwrench.GetComponent<Slider>();
 		}
 		Cursor.visible = false;
-		handy = GameObject.Find("PlayerCamera");
-		handy2 = GameObject.Find("FailCam");
-		handy3 = GameObject.Find("IntroCam3");
-		handy4 = GameObject.Find("IntroCam2");
+		playerCamera = GameObject.Find("PlayerCamera");
+		failCamera = GameObject.Find("FailCam");
+		introCamera3 = GameObject.Find("IntroCam3");
+		introCamera2 = GameObject.Find("IntroCam2");
 		perky_phone_mast = GameObject.Find("PerkPhone");
 		perky_wrench_mast = GameObject.Find("PerkWrench");
 		perky_watch_mast = GameObject.Find("PerkWatch");
@@ -116,10 +116,10 @@ public class RaceManager : MonoBehaviour {
 		// or 5 + 5 = 10 seconds for the last three scenes, before countdownDelay starts.
 		if(Application.loadedLevelName == "Race5" || Application.loadedLevelName == "Race10" || Application.loadedLevelName == "Race15" || Application.loadedLevelName == "Race20" || Application.loadedLevelName == "Race30" || Application.loadedLevelName == "Race31" || Application.loadedLevelName == "Race32"){
 		overl.active = false;
-		handy.active = false;
-		handy2.active = false;
-		handy3.active = true;
-		handy4.active = false;
+		playerCamera.active = false;
+		failCamera.active = false;
+		introCamera3.active = true;
+		introCamera2.active = false;
 		StartCoroutine(IntroCammer2());
 		} else {
 		InitializeRace();
@@ -138,10 +138,10 @@ public class RaceManager : MonoBehaviour {
 		print(Time.time);
 		}
 		overl.active = true;
-		handy.active = true;
-		handy2.active = false;
-		handy3.active = false;
-		handy4.active = false;
+		playerCamera.active = true;
+		failCamera.active = false;
+		introCamera3.active = false;
+		introCamera2.active = false;
 		StartCoroutine(Countdown(countdownDelay));
 	}
 
@@ -155,10 +155,10 @@ public class RaceManager : MonoBehaviour {
 		yield return new WaitForSeconds (15);
 		print(Time.time);
 		}
-		handy.active = false;
-		handy2.active = false;
-		handy3.active = false;
-		handy4.active = true;
+		playerCamera.active = false;
+		failCamera.active = false;
+		introCamera3.active = false;
+		introCamera2.active = true;
 		InitializeRace();
 		StartCoroutine(IntroCammer1());
 	}
@@ -262,7 +262,7 @@ public class RaceManager : MonoBehaviour {
 		RankManager.instance.RefreshRacerCount ();
 		SetRacerPreferences ();
 		// Spawning always ends with the player camera switched on, including on intro scenes.
-		handy.active = true;
+		playerCamera.active = true;
 	}
 
 	/// <summary>
@@ -1079,8 +1079,8 @@ RaceUI.instance.ShowRaceInfo ("+£200", 2.0f);
 			// The knocked-out player car keeps driving under AI while the fail camera takes over.
 			racer.GetComponent <Statistics> ().AIMode ();
 SoundManager.instance.PlaySound ("youdumbass1", true);
-			handy.active = false;
-			handy2.active = true;
+			playerCamera.active = false;
+			failCamera.active = true;
 			AudioSource audio =  GetComponent<AudioSource>();
 			audio.Play();
 			Cursor.visible = true;
