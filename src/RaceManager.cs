@@ -94,9 +94,9 @@ public class RaceManager : MonoBehaviour {
 		// Time scale survives scene loads, and this class leaves it at 0 when paused or 0.1 after
 		// a wreck, so it is reset here before anything runs.
 		Time.timeScale = 1;
-		GameObject mediwrench = GameObject.Find("Damage");
-		if(mediwrench != null){
-		GetDamageSlider = mediwrench.GetComponent<Slider>();
+		GameObject damageObject = GameObject.Find("Damage");
+		if(damageObject != null){
+		GetDamageSlider = damageObject.GetComponent<Slider>();
 		}
 		Cursor.visible = false;
 		playerCamera = GameObject.Find("PlayerCamera");
@@ -361,12 +361,12 @@ void Update()
 tTimer -= Time.deltaTime;
 GameObject racerCameraDash = GameObject.Find("DashCamera");
 GameObject racerCameraHeadlamp = GameObject.Find("HeadlampCam");
-GameObject playio = GameObject.FindWithTag("Player");
+GameObject player = GameObject.FindWithTag("Player");
 	// && binds tighter than ||, so this reads as (dash camera active, speed over 30, not going the
 	// wrong way) or (headlamp camera active, speed over 30, not going the wrong way). Driving pay
 	// is earned only from those two views.
 	if (
-	racerCameraDash.GetComponent<Camera>().isActiveAndEnabled && playio.GetComponent<Car_Controller>().currentSpeed > 30 && !playio.GetComponent<Statistics>().goingWrongway || racerCameraHeadlamp.GetComponent<Camera>().isActiveAndEnabled && playio.GetComponent<Car_Controller>().currentSpeed > 30 && !playio.GetComponent<Statistics>().goingWrongway
+	racerCameraDash.GetComponent<Camera>().isActiveAndEnabled && player.GetComponent<Car_Controller>().currentSpeed > 30 && !player.GetComponent<Statistics>().goingWrongway || racerCameraHeadlamp.GetComponent<Camera>().isActiveAndEnabled && player.GetComponent<Car_Controller>().currentSpeed > 30 && !player.GetComponent<Statistics>().goingWrongway
 	){
         if (tTimer <= 0) {
 
@@ -443,10 +443,10 @@ currency = GameObject.Find("Currency").GetComponent<Text>();
 currency.text = "£ "+ PlayerData.currency.ToString("N0");
 
 //Load the tow truck when leveling up the broken car.
-GameObject theLoader = GameObject.Find("Damage");
+GameObject damageObject = GameObject.Find("Damage");
 	// Damage above 195 wrecks the car once: time slows to a tenth, raceKO is set and a tow fee
 	// that depends on the car is charged.
-	if (theLoader != null && GetDamageSlider.value > 195 && raceKO == false) {
+	if (damageObject != null && GetDamageSlider.value > 195 && raceKO == false) {
 	Steamworks.SteamUserStats.SetAchievement("ACH_ALL_WRECKED");
 	Steamworks.SteamUserStats.StoreStats();
 	SoundManager.instance.PlaySound ("wrecked01", true);
