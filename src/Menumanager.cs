@@ -138,7 +138,7 @@ public class MenuManager : MonoBehaviour {
 
 
 		//for X-pad controll in menu
-	public Text my_text; // loading screen text
+	public Text vehicleDescription; // vehicle description text
 	public Text loadhint;
 
 	public Text bleet;
@@ -160,7 +160,7 @@ public class MenuManager : MonoBehaviour {
 
 		Fader.Instance.FadeOut(1f);
 
-		my_text = GameObject.Find ("Currency2").GetComponent<Text> ();
+		vehicleDescription = GameObject.Find ("Currency2").GetComponent<Text> ();
 
 		//bleet's text and pic
 		bleet = GameObject.Find ("Bleeter").GetComponent<Text> ();
@@ -834,10 +834,10 @@ public class MenuManager : MonoBehaviour {
 
 
 
-				// my_text holds the vehicle description. It is cleared whenever the vehicle panel
-				// is hidden, so it does not linger on other panels.
+				// The vehicle description is cleared whenever the vehicle panel is hidden, so it does
+				// not linger on other panels.
 				if (vehicleSelection.active == false)
-									my_text.text = string.Empty;
+									vehicleDescription.text = string.Empty;
 
 
 				// Next, Prev, AddLaps, AddOpponent and AddRaceType change these values without
@@ -992,86 +992,86 @@ public class MenuManager : MonoBehaviour {
 			//HINT generator v0.2
 			loadhint = GameObject.Find ("DasHint").GetComponent<Text> ();
 					// This yields 1..27, with one branch per value, so a hint is always set.
-					int nogi = Random.Range (1, 28);
-					if (nogi == 1) {
+					int hintNumber = Random.Range (1, 28);
+					if (hintNumber == 1) {
 				loadhint.text = "Tap F (or Y button) to repair some damage for a small fee!";
 					}
-					else if (nogi == 2) {
+					else if (hintNumber == 2) {
 				loadhint.text = "Any remaining damage will incur a repair cost at the end of a race!";
 					}
-					else if (nogi == 3) {
+					else if (hintNumber == 3) {
 				loadhint.text = "Some vehicles can drift by tapping the brake before a corner!";
 					}
-					else if (nogi == 4) {
+					else if (hintNumber == 4) {
 				loadhint.text = "Some cars will fly - some will drop like a brick!";
 					}
-					else if (nogi == 5) {
+					else if (hintNumber == 5) {
 				loadhint.text = "Collisions with other racers causes only damage and delays!";
 					}
-					else if (nogi == 6) {
+					else if (hintNumber == 6) {
 				loadhint.text = "A Deathclaw is a deadly wasteland creature that isn't in this game.";
 					}
-					else if (nogi == 7) {
+					else if (hintNumber == 7) {
 				loadhint.text = "Some tracks are old & rough - keep an eye on your damage!";
 					}
-					else if (nogi == 8) {
+					else if (hintNumber == 8) {
 				loadhint.text = "Some drivers may try to avoid you, others will go through you...";
 					}
-					else if (nogi == 9) {
+					else if (hintNumber == 9) {
 				loadhint.text = "You might need to choose the right car for the right track!";
 					}
-					else if (nogi == 10) {
+					else if (hintNumber == 10) {
 				loadhint.text = "Looking for perks and mods? Well tough shit, there aren't any.";
 					}
-					else if (nogi == 11) {
+					else if (hintNumber == 11) {
 				loadhint.text = "Junkie Brush hesitantly provided the music for this AAA game.";
 					}
-					else if (nogi == 12) {
+					else if (hintNumber == 12) {
 				loadhint.text = "Watch your cashflow - lose all your money and yoouu'rree ooutta heere!!";
 					}
-					else if (nogi == 13) {
+					else if (hintNumber == 13) {
 				loadhint.text = "Plug in an Xbox controller for an authentic 2001 console experience!";
 					}
-					else if (nogi == 14) {
+					else if (hintNumber == 14) {
 				loadhint.text = "The sequel is already planned...Uh-oh!";
 					}
-					else if (nogi == 15) {
+					else if (hintNumber == 15) {
 				loadhint.text = "Some racers encounter weak spots - use this to your advantage!";
 					}
-					else if (nogi == 16) {
+					else if (hintNumber == 16) {
 				loadhint.text = "Positions can fluctuate, so it's worth racing through to the end!";
 					}
-					else if (nogi == 17) {
+					else if (hintNumber == 17) {
 				loadhint.text = "Be careful, there's a repair fee to pay when you wreck your car!";
 					}
-					else if (nogi == 18) {
+					else if (hintNumber == 18) {
 				loadhint.text = "Can you beat The Blue Cup Challenge?";
 					}
-					else if (nogi == 19) {
+					else if (hintNumber == 19) {
 				loadhint.text = "Have you made it across The Cliffs?";
 					}
-					else if (nogi == 20) {
+					else if (hintNumber == 20) {
 				loadhint.text = "Most winning positions have a cash prize!";
 					}
-					else if (nogi == 21) {
+					else if (hintNumber == 21) {
 				loadhint.text = "Missions mean you'll need to keep an eye on the clock!";
 					}
-					else if (nogi == 22) {
+					else if (hintNumber == 22) {
 				loadhint.text = "Visit our website at www.Melberix.example!";
 					}
-					else if (nogi == 23) {
+					else if (hintNumber == 23) {
 				loadhint.text = "Thanks for playing Dumbass Drivers!";
 					}
-					else if (nogi == 24) {
+					else if (hintNumber == 24) {
 				loadhint.text = "See the Steam Community Guide for additional hints & tips!";
 					}
-					else if (nogi == 25) {
+					else if (hintNumber == 25) {
 				loadhint.text = "Watch out for uneven terrain, jumps and other obstacles!";
 					}
-					else if (nogi == 26) {
+					else if (hintNumber == 26) {
 				loadhint.text = "When a level loads, you'll see a silly text on the... oh. It's this.";
 					}
-					else if (nogi == 27) {
+					else if (hintNumber == 27) {
 				loadhint.text = "Use nitro to take the lead or boost yourself back into the race!";
 					}
 
@@ -1098,27 +1098,27 @@ public class MenuManager : MonoBehaviour {
 							// Descriptions are keyed on the exact display name. Any other name
 							// leaves the text empty.
 							if(vehicleName.text == "Dennis Hopper")
-									my_text.text = "Designed for suburbia, The Hopper lacks any real speed but has good grip & excellent steering. It's your first car!";
+									vehicleDescription.text = "Designed for suburbia, The Hopper lacks any real speed but has good grip & excellent steering. It's your first car!";
 							else if(vehicleName.text == "Dinky - Deluxe Trotter")
-									my_text.text = "Quite a nippy little urban car with good steering. Dinky finally built a car almost worth racing. Almost.";
+									vehicleDescription.text = "Quite a nippy little urban car with good steering. Dinky finally built a car almost worth racing. Almost.";
 							else if(vehicleName.text == "Chemtrail 2000")
-									my_text.text = "An entry level race car, the Chemtrail 2000 has a good reputation for speed, handling and winning. A popular choice!";
+									vehicleDescription.text = "An entry level race car, the Chemtrail 2000 has a good reputation for speed, handling and winning. A popular choice!";
 							else if(vehicleName.text == "Hella TXT")
-									my_text.text = "A fine blue car with good speed and handling and not even that expensive makes the TXT a valuable car for any racer!";
+									vehicleDescription.text = "A fine blue car with good speed and handling and not even that expensive makes the TXT a valuable car for any racer!";
 							else if(vehicleName.text == "Gribble - RTT")
-									my_text.text = "Despite some traction issues, a strong top speed makes it a reliable racing car! Gribble's reputation earned some XP.";
+									vehicleDescription.text = "Despite some traction issues, a strong top speed makes it a reliable racing car! Gribble's reputation earned some XP.";
 							else if(vehicleName.text == "Dodgson Vaper")
-									my_text.text = "The original Dodgson is a nice car with good acceleration and torque. But its traction is somewhat left to be desired!";
+									vehicleDescription.text = "The original Dodgson is a nice car with good acceleration and torque. But its traction is somewhat left to be desired!";
 							else if(vehicleName.text == "Dodgson - Turboid")
-									my_text.text = "A powerful engine, light weight and firm grip make the Dodgson name a racer's favourite. We got a Dodgson here!";
+									vehicleDescription.text = "A powerful engine, light weight and firm grip make the Dodgson name a racer's favourite. We got a Dodgson here!";
 							else if(vehicleName.text == "Hanley Motors - Bluebird")
-									my_text.text = "Quick off the mark & impressive top speed! Some steering limitations make it popular only with seasoned veterans.";
+									vehicleDescription.text = "Quick off the mark & impressive top speed! Some steering limitations make it popular only with seasoned veterans.";
 							else if(vehicleName.text == "DeWolf - Roadstag")
-									my_text.text = "It's loud and it's mean, a real champion machine. But all that power and performance comes at the cost of weight.";
+									vehicleDescription.text = "It's loud and it's mean, a real champion machine. But all that power and performance comes at the cost of weight.";
 							else if(vehicleName.text == "Powasaki - Predator")
-									my_text.text = "The elite exploit the extremes of the Powasaki range. Super speed & light-weight - the Predator does not stick around!";
+									vehicleDescription.text = "The elite exploit the extremes of the Powasaki range. Super speed & light-weight - the Predator does not stick around!";
 							else
-									my_text.text = string.Empty;
+									vehicleDescription.text = string.Empty;
 
 
 
