@@ -130,7 +130,7 @@ public class Car_Controller : MonoBehaviour
         // Setup Transmission
 		gearRatio = new float[numberOfGears];
 		for( int i = 0 ; i < numberOfGears ; i++ )
-            gearRatio[i] = Mathf.Lerp(0, topSpeed, (float)i / (float)numberOfGears);
+            gearRatio[i] = Mathf.Lerp(0, topSpeed, (float)i / numberOfGears);
         // The top gear sits 50 mph above topSpeed so that a clamped speed stays below the last
         // threshold and ShiftGears finds an upper gear. With topSpeed 150 and 6 gears the
         // thresholds are 0, 25, 50, 75, 100, 200. numberOfGears must be at least 1 or this index

@@ -293,7 +293,7 @@ public class RaceManager : MonoBehaviour {
 				if (nameListIndex > opponentNamesList.Count) {
 					nameListIndex = opponentNamesList.Count - 1;
 				}
-				racers [i].gameObject.name = opponentNamesList [nameListIndex] + "";
+				racers [i].gameObject.name = opponentNamesList [nameListIndex];
 				// Each used name is removed, so no two opponents share one.
 				opponentNamesList.RemoveAt (nameListIndex);
 				if (showRacerNames && racerName) {
@@ -1143,7 +1143,7 @@ SoundManager.instance.PlaySound ("youdumbass1", true);
 	/// </summary>
 	public void LoadRacerNames () {
 		// Without a RacerNames text asset in Resources the list is left as it is.
-		if (!(TextAsset)Resources.Load("RacerNames", typeof(TextAsset))) {
+		if (!Resources.Load("RacerNames", typeof(TextAsset))) {
 			Debug.Log ("Names not found! Please add a .txt file named 'RacerNames' with a list of names to /Resources folder.");
 			return;
 		}
