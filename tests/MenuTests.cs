@@ -305,7 +305,7 @@ public class MenuTests : Game
     }
 
     [Fact]
-    public void Slip4_BackAndButtonSoundCanPlayDone2()
+    public void M1_BackAndButtonSoundCanPlayDone2()
     {
         MenuManager m = Menu();
         Random.InitState(2);
