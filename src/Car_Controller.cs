@@ -102,8 +102,7 @@ public class Car_Controller : MonoBehaviour
         Initialize();
         // The scene must contain objects named "Damage" and "NitroSwitch" with Slider components,
         // or Start throws.
-        GameObject Dslider = GameObject.Find ("Damage");
-        DamageSlider = Dslider.GetComponent<Slider> ();
+        DamageSlider = GameObject.Find ("Damage").GetComponent<Slider> ();
         nitroSwitcher = GameObject.Find("NitroSwitch").GetComponent<Slider>();
     }
 
@@ -742,8 +741,7 @@ public class Car_Controller : MonoBehaviour
                     if ( child.GetComponent<ParticleSystem>() ) 
                     {
                         ParticleSystem.EmissionModule em = child.GetComponent<ParticleSystem>().emission;
-                        ParticleSystem.MinMaxCurve rate;
-                        rate = new ParticleSystem.MinMaxCurve();
+                        ParticleSystem.MinMaxCurve rate = new ParticleSystem.MinMaxCurve();
                         // A fresh MinMaxCurve starts with constantMax 0, so this sets 50 ×
                         // Time.deltaTime × 10, for example 10 at a 0.02 s step.
                         rate.constantMax = Mathf.Lerp( rate.constantMax, 50.0f, Time.deltaTime * 10.0f);
@@ -766,8 +764,7 @@ public class Car_Controller : MonoBehaviour
                     if ( child.GetComponent<ParticleSystem>() ) 
                     {
                         ParticleSystem.EmissionModule em = child.GetComponent<ParticleSystem>().emission;
-                        ParticleSystem.MinMaxCurve rate;
-                        rate = new ParticleSystem.MinMaxCurve();
+                        ParticleSystem.MinMaxCurve rate = new ParticleSystem.MinMaxCurve();
                         rate.constantMax = Mathf.Lerp( rate.constantMax, 0.0f, Time.deltaTime * 10.0f);
                         em.rate = rate;
                     }

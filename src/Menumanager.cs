@@ -183,9 +183,8 @@ public class MenuManager : MonoBehaviour {
 
 		Cursor.visible = true;
 		//setup Bleeter slider
-		GameObject bleeter =  GameObject.Find ("BleetSlide");
 		// This must be assigned before the first Update, which reads it every frame.
-		BleetSlider = bleeter.GetComponent<Slider>();
+		BleetSlider = GameObject.Find ("BleetSlide").GetComponent<Slider>();
 	}
 
 	/*

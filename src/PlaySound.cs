@@ -8,8 +8,7 @@ public class PlaySound : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		AudioSource audio = GetComponent<AudioSource>();
-		audio.Play ();
+		GetComponent<AudioSource>().Play ();
 	}
 	
 	// Update is called once per frame

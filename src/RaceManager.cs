@@ -1029,8 +1029,7 @@ RaceUI.instance.ShowRaceInfo ("+£200", 2.0f);
 		// Remaining damage is charged as a fee truncated to a whole amount. For example, 37.8
 		// damage charges 37 while the text shows "37.8".
 		float readDebt = GetDamageSlider.value; //Tow car fee
-		int DebtFee = (int)readDebt;
-		PlayerData.DeductCurrency(DebtFee);
+		PlayerData.DeductCurrency((int)readDebt);
 		damagefees = GameObject.Find("DamageFee").GetComponent<Text>();
 		if(readDebt > 0){
 		damagefees.text = "Repair cost £" + readDebt;
@@ -1081,8 +1080,7 @@ RaceUI.instance.ShowRaceInfo ("+£200", 2.0f);
 SoundManager.instance.PlaySound ("youdumbass1", true);
 			playerCamera.active = false;
 			failCamera.active = true;
-			AudioSource audio =  GetComponent<AudioSource>();
-			audio.Play();
+			GetComponent<AudioSource>().Play();
 			Cursor.visible = true;
 			RaceUI.instance.HandlePanelActivation ();
 			Cursor.visible = true;
