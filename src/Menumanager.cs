@@ -138,7 +138,7 @@ public class MenuManager : MonoBehaviour {
 
 
 		//for X-pad controll in menu
-	public Text vehicleDescription; // vehicle description text
+	public Text vehicleDescription;
 	public Text loadhint;
 
 	public Text bleet;
